@@ -1,0 +1,11 @@
+using Lanretor.Events;
+
+/// <summary>
+/// Payload-free event; listeners react only to its type being raised.
+/// </summary>
+public class FBLoggedInError : GameEvent
+{
+    public FBLoggedInError()
+    {
+    }
+}

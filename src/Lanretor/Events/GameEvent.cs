@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Lanretor.Events
+{
+  /// <summary>
+  /// Has no members; any data has to come from a subclass.
+  /// </summary>
+  public class GameEvent
+  {
+  }
+}
