@@ -8,6 +8,7 @@ using Lanretor.Util;
 using Lanretor.Events;
 using Lanretor.Social;
 using Lanretor.PlayFab;
+using Lanretor.UI;
 
 using Stats;
 using Characters;

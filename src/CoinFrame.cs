@@ -65,7 +65,7 @@ public class CoinFrame : Frame
 
 	public void DoPostGameAnimation(int p_coinsToAdd)
 	{
-		StartCoroutine(postGameAnimationCoroutine(p_coinsToAdd));
+		StartCoroutine("postGameAnimationCoroutine", p_coinsToAdd);
 	}
 
 	/// <summary>
@@ -203,7 +203,7 @@ public class CoinFrame : Frame
 	{
 		rightPanel.SetActive(true);
 
-		if (NorriZo.RMFrameManager.Instance.FrameIDExists("inapp"))
+		if (RowanMcpaddles.RMFrameManager.Instance.FrameIDExists("inapp"))
 		{
 			addCoinButton.SetActive(false);
 		}
@@ -230,6 +230,7 @@ public class CoinFrame : Frame
 				StopCoroutine("postGameAnimationCoroutine");
 				SingletonBehaviour<GameManager>.Instance.coinsToAdd = 0;
 				coinText.text = ((int)SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PlayerInfo.Resources.Coins).ToString("n0");
+				isCounting = false;
 			}
 		}
 		else
@@ -238,13 +239,14 @@ public class CoinFrame : Frame
 			// Otherwise the saved total is shown.
 			if (!isCounting && p_additionalCoins > 0)
 			{
-				StartCoroutine(animateCoinsCoroutine((int)p_additionalCoins));
+				StartCoroutine("animateCoinsCoroutine", (int)p_additionalCoins);
 			}
 			else
 			{
 				StopCoroutine("postGameAnimationCoroutine");
 				StopCoroutine("animateCoinsCoroutine");
 				coinText.text = ((int)SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PlayerInfo.Resources.Coins).ToString("n0");
+				isCounting = false;
 			}
 		}
 	}
@@ -265,13 +267,13 @@ public class CoinFrame : Frame
         if (canOpenInapp)
         {
             // Does nothing when the shop or piggybank frame is already current.
-            if (NorriZo.RMFrameManager.Instance.CurrentFrame.Identifier != "inapp")
+            if (RowanMcpaddles.RMFrameManager.Instance.CurrentFrame.Identifier != "inapp")
             {
-                if (NorriZo.RMFrameManager.Instance.CurrentFrame.Identifier != "piggybank")
+                if (RowanMcpaddles.RMFrameManager.Instance.CurrentFrame.Identifier != "piggybank")
                 {
                     // Recorded before the shop opens, so the shop sees this entry point.
                     GameDataManager.Instance.shopAccessLocation = ShopItemPurchaseLocation.Shop;
-                    NorriZo.RMFrameManager.Instance.ShowInAppFrame();
+                    RowanMcpaddles.RMFrameManager.Instance.ShowInAppFrame();
                 }
             } 
         }

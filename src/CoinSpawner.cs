@@ -21,8 +21,6 @@ public class CoinSpawner : MonoBehaviour
         Vector3 coinHolderPosition = coinHolder.gameObject.transform.position;
         coin.gameObject.transform.DOMove(coinHolderPosition, 1);
         coin.gameObject.transform.DOScale(new Vector3(0.2f, 0.2f, 0f), 1)
-            .OnComplete(() => { SingletonBehaviour<PlayerDataManager>.Instance.AddCoins(coinsGained, 0f); } );
-        
-        Destroy(coin, 1f);
+            .OnComplete(() => { SingletonBehaviour<PlayerDataManager>.Instance.AddCoins(coinsGained, 0f); Destroy(coin); } );
     }
 }

@@ -4,7 +4,7 @@ using NorriZo;
 using Lanretor;
 using DG.Tweening;
 
-public class ConflictResolverFrame : MonoBehaviour
+public class ConflictResolverFrame : ScalingFrame
 {
     public delegate void Callback(bool didConfirm);
 

@@ -63,7 +63,7 @@ public class CreditsFrame : Frame
     {
         base.DidPressBack();
         // Hides this frame after the base back handling.
-        NorriZo.RMFrameManager.Instance.HideCurrent();
+        RowanMcpaddles.RMFrameManager.Instance.HideCurrent();
     }
 
     public override void DidPressAndroidBack()

@@ -232,7 +232,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         {
             GameFsm.SendEvent(STATE_SHOWRESULT);
             SingletonBehaviour<PlayerDataManager>.Instance.AddRewardedAdsViewCount();
-            RMAnalyticsHelper.OnRewardedAdShown(0, RewardedAdType.NewQuest, RewardedAdLocation.RunContinue);
+            RMAnalyticsHelper.OnRewardedAdShown(0, RewardedAdType.Continue, RewardedAdLocation.RunContinue);
         } else
         {
             _currentBestScore = _noDeathScore;
@@ -334,8 +334,8 @@ public class GameManager : SingletonBehaviour<GameManager>
         GameFsm.SendEvent(STATE_END_SCREENSHOT);
         string boatKey = boat.boatKey.Length == 0 ? "selfie" : boat.boatKey;
 
-        saver.TakeScreenshot(boatKey + "_" + DateTime.Now.ToString("MM-dd-yy_hh-mm-ss"), screenshotRect, takeCallback);
-        yield return new WaitForSeconds(0.1f);
+        saver.TakeScreenshot(boatKey + "_" + DateTime.Now.ToString("MM-dd-yy_HH-mm-ss"), screenshotRect, takeCallback);
+        yield return new WaitForSecondsRealtime(0.1f);
 
         if (!SingletonBehaviour<PlayerDataManager>.Instance.IsRunningTrial()) {
             SingletonBehaviour<RivrDataManager>.Instance.AddFollowersForKey(boat.boatKey, _currentBestScore, CurrentCoins);
@@ -570,7 +570,7 @@ public class GameManager : SingletonBehaviour<GameManager>
     }
 
     public float CurrentDistance {
-        get { return _currentDistance + _currentDistanceOffset; }
+        get { return _currentDistance; }
     }
 
     public int CurrentBestScore {
@@ -642,9 +642,9 @@ public class GameManager : SingletonBehaviour<GameManager>
                 cameraSmoother.enabled = false;
                 cameraRotater.enabled = false;
                 mapSliceManager.LoadDefaultPattern();
-                // The idle state is entered through Start and after a finished run; the offset
-                // takes over whatever distance was last computed.
-                _currentDistanceOffset = _currentDistance;
+                // The idle state is entered through Start and after a finished run; a new run
+                // starts from distance 0.
+                _currentDistanceOffset = _currentDistance = 0f;
                 Vector3 position = floorTransform.position;
                 position.y = -0.55f;
                 floorTransform.position = position;
@@ -701,6 +701,7 @@ public class GameManager : SingletonBehaviour<GameManager>
                 _firstPlay = GameDataManager.Instance.IsInitialTutorialActive;
                 RMFrameManager.Instance.ShowGameFrame();
                 SetDragSensitivity(SingletonBehaviour<PlayerDataManager>.Instance.GetDragSensitivity());
+                DegreesPerCentimeter = boat.FullTurnDegrees / CentimetersForFullTurn;
                 SetActionControlScheme(SingletonBehaviour<PlayerDataManager>.Instance.GetActionControlScheme());
                 return;
             },

@@ -48,7 +48,8 @@ public class LeaderboardItem : MonoBehaviour
 		this.rank.text = string.Empty + rank + ".";
 		SingletonBehaviour<PlayFabManager>.Instance.FetchProfileName(playfabId, (pfM, fbName) =>
 		{
-			name.text = fbName;
+			if (pfM.PlayFabId != playfabId)
+				name.text = fbName;
 		}
 			, (pfM, error) =>
 			{

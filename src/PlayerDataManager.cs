@@ -42,7 +42,7 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>, IPlayFab
 	/// sync. The skin mapper must be assigned in the inspector, because skin slots are looked up
 	/// through it.
 	/// </summary>
-	protected void Awake()
+	protected override void SingleAwake()
 	{
 		_playFabManager = SingletonBehaviour<PlayFabManager>.Instance;
 		_dataManager = SingletonBehaviour<DataManager>.Instance;
@@ -226,7 +226,7 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>, IPlayFab
 
     public void ConsumePigCoins()
     {
-		SaveData.PlayerInfo.Resources.PiggyCoins = 300;
+		SaveData.PlayerInfo.Resources.PiggyCoins = 0;
         Save();
 		SingletonBehaviour<EventManager>.Instance.TriggerEvent(new UpdateResourceEvent(0, 0));
     }
@@ -476,7 +476,7 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>, IPlayFab
 			if (charPurchaseInfo.Id == characterKey)
             {
                 var skinSlot = _skinIndexMapper.GetSkinIndexForSkinKey(characterKey, accessoryKey);
-                if (!charPurchaseInfo.Sk.Contains(skinSlot))
+                if (skinSlot >= 0 && !charPurchaseInfo.Sk.Contains(skinSlot))
                 {
                     charPurchaseInfo.Sk.Add(skinSlot);
                     RMAnalyticsHelper.OnSkinUnlocked(characterKey, accessoryKey, unlockMethod);
@@ -494,7 +494,7 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>, IPlayFab
             if (charPurchaseInfo.Id == characterKey)
             {
                 var skinSlot = _skinIndexMapper.GetSkinIndexForSkinKey(characterKey, accessoryKey);
-                return charPurchaseInfo.Sk.Contains(skinSlot);
+                return skinSlot >= 0 && charPurchaseInfo.Sk.Contains(skinSlot);
             }
         }
         return false;

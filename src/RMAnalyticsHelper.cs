@@ -6,8 +6,8 @@ using Lanretor.Social;
 
 public static class RMAnalyticsHelper
 {
-    private static DeltaDNAManager _ddnaAnalytics = DeltaDNAManager.Instance;
-    private static FacebookManager _facebookAnalytics = FacebookManager.Instance;
+    private static DeltaDNAManager _ddnaAnalytics => DeltaDNAManager.Instance;
+    private static FacebookManager _facebookAnalytics => FacebookManager.Instance;
 
     #region		Events Recorders
     private static void RecordDDNAEvents(List<DDNAEventData> events)
@@ -623,7 +623,7 @@ public static class RMAnalyticsHelper
         CharacterSelectedData data = new CharacterSelectedData();
         data.characterSetID = selectedCharacter.packKey;
         data.characterID = selectedCharacter.key;
-        Characters.CharacterData currentCharacter = CurrentCharacterSelected();
+        Characters.CharacterData currentCharacter = selectedCharacter;
         data.characterRarity = RarityClass.FromCharacterRarity(currentCharacter.rarity);
         data.isTrial = PlayerDataManager.Instance.IsRunningTrial();                
         Characters.CharacterSkin currentSkin = CurrentCharacterSkin(currentCharacter);
@@ -640,7 +640,7 @@ public static class RMAnalyticsHelper
         SnapshotTakenData data = new SnapshotTakenData();
         data.characterSetID = characterData.packKey;
         data.characterID = characterData.key;
-        Characters.CharacterData currentCharacter = CurrentCharacterSelected();
+        Characters.CharacterData currentCharacter = characterData;
         data.characterRarity = RarityClass.FromCharacterRarity(currentCharacter.rarity);
         Characters.CharacterSkin currentSkin = CurrentCharacterSkin(currentCharacter);
         data.skinID = currentSkin.skinKey;
@@ -651,7 +651,7 @@ public static class RMAnalyticsHelper
         OnSnapshotTaken(data);
     }
 
-    public static void OnSocialLoginConnected(string socialMediaID, SocialLoginLocation location, int coinsReceived)
+    public static void OnSocialLoginConnected(string socialMediaID, SocialLoginLocation location, int coinsReceived = 0)
     {
         SocialLoginConnectedData data = new SocialLoginConnectedData();
         data.socialMediaID = socialMediaID;
@@ -724,7 +724,7 @@ public static class RMAnalyticsHelper
         TrialOfferPromptedData data = new TrialOfferPromptedData();
         data.characterSetID = characterData.packKey;
         data.characterID = characterData.key;
-        Characters.CharacterData currentCharacter = CurrentCharacterSelected();
+        Characters.CharacterData currentCharacter = characterData;
         data.characterRarity = RarityClass.FromCharacterRarity(currentCharacter.rarity);
         Characters.CharacterSkin currentSkin = CurrentCharacterSkin(currentCharacter);
         data.skinID = currentSkin.skinKey;
@@ -742,7 +742,7 @@ public static class RMAnalyticsHelper
         TrialOfferAcceptedData data = new TrialOfferAcceptedData();
         data.characterSetID = characterData.packKey;
         data.characterID = characterData.key;
-        Characters.CharacterData currentCharacter = CurrentCharacterSelected();
+        Characters.CharacterData currentCharacter = characterData;
         data.characterRarity = RarityClass.FromCharacterRarity(currentCharacter.rarity);
         Characters.CharacterSkin currentSkin = CurrentCharacterSkin(currentCharacter);
         data.skinID = currentSkin.skinKey;
@@ -760,7 +760,7 @@ public static class RMAnalyticsHelper
         TrialOfferDeclinedData data = new TrialOfferDeclinedData();
         data.characterSetID = characterData.packKey;
         data.characterID = characterData.key;
-        Characters.CharacterData currentCharacter = CurrentCharacterSelected();
+        Characters.CharacterData currentCharacter = characterData;
         data.characterRarity = RarityClass.FromCharacterRarity(currentCharacter.rarity);
         Characters.CharacterSkin currentSkin = CurrentCharacterSkin(currentCharacter);
         data.skinID = currentSkin.skinKey;
@@ -778,7 +778,7 @@ public static class RMAnalyticsHelper
         TrialPurchasePromptedData data = new TrialPurchasePromptedData();
         data.characterSetID = characterData.packKey;
         data.characterID = characterData.key;
-        Characters.CharacterData currentCharacter = CurrentCharacterSelected();
+        Characters.CharacterData currentCharacter = characterData;
         data.characterRarity = RarityClass.FromCharacterRarity(currentCharacter.rarity);
         Characters.CharacterSkin currentSkin = CurrentCharacterSkin(currentCharacter);
         data.skinID = currentSkin.skinKey;
@@ -796,7 +796,7 @@ public static class RMAnalyticsHelper
         TrialPurchaseDeclinedData data = new TrialPurchaseDeclinedData();
         data.characterSetID = characterData.packKey;
         data.characterID = characterData.key;
-        Characters.CharacterData currentCharacter = CurrentCharacterSelected();
+        Characters.CharacterData currentCharacter = characterData;
         data.characterRarity = RarityClass.FromCharacterRarity(currentCharacter.rarity);
         Characters.CharacterSkin currentSkin = CurrentCharacterSkin(currentCharacter);
         data.skinID = currentSkin.skinKey;
@@ -814,7 +814,7 @@ public static class RMAnalyticsHelper
         CharacterPurchasedData data = new CharacterPurchasedData(unityProduct);
         data.characterSetID = characterData.packKey;
         data.characterID = characterData.key;
-        Characters.CharacterData currentCharacter = CurrentCharacterSelected();
+        Characters.CharacterData currentCharacter = characterData;
         data.characterRarity = RarityClass.FromCharacterRarity(currentCharacter.rarity);
         data.isTrial = PlayerDataManager.Instance.IsRunningTrial();        
         data.coins = (int)PlayerDataManager.Instance.GetCoins();
@@ -881,7 +881,7 @@ public static class RMAnalyticsHelper
         OnPromoBundlePurchased(data);
     }
 
-    public static void OnUIInteraction(string uiName, UILocation uiLocation, bool isHighlighted, int notifications, bool isFeatured, bool isDisabled)
+    public static void OnUIInteraction(string uiName, UILocation uiLocation, bool isHighlighted, int notifications = 0, bool isFeatured = false, bool isDisabled = false)
     {
         UIInteractionData data = new UIInteractionData();
         data.uiLocation = uiLocation;
@@ -897,7 +897,7 @@ public static class RMAnalyticsHelper
         OnUIInteraction(data);
     }
 
-    public static void OnUIInteraction(string uiName, bool isHighlighted, int notifications, bool isFeatured, bool isDisabled, RivrProfileStatus rivrProfileStatus)
+    public static void OnUIInteraction(string uiName, bool isHighlighted, int notifications, bool isFeatured = false, bool isDisabled = false, RivrProfileStatus rivrProfileStatus = RivrProfileStatus.NotApplicable)
     {
         UIInteractionData data = new UIInteractionData();
         data.uiLocation = UILocation.RivrSelection;

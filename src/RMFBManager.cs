@@ -24,6 +24,16 @@ public class RMFBManager : SingletonBehaviour<RMFBManager> {
 		_facebookManager.LoggedOut += LoggedOutFB;
     }
 
+    void OnDestroy()
+    {
+        if (_facebookManager != null)
+        {
+            _facebookManager.FailedToLogInWithReadPermissions -= LoggedInFailedOnFB;
+            _facebookManager.LoggedInWithReadPermissions -= LoggedInSuccessfullyOnFB;
+            _facebookManager.LoggedOut -= LoggedOutFB;
+        }
+    }
+
 	//--------------------------------------------------
 	// PublicMethods
 	//--------------------------------------------------	

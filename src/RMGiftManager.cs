@@ -75,8 +75,7 @@ public class RMGiftManager : SingletonBehaviour<RMGiftManager>, IPlayFabGiftDele
 
 	/// <summary>
 	/// Credits the contents before marking the gift claimed; types other than "coins" and "premium"
-	/// are only logged. A gift missing from the save list is added without IsClaimed set, so
-	/// HasClaimedGift still returns false for it.
+	/// are only logged.
 	/// </summary>
 	public void RedeemGift(PlayFabGift gift) {
 		foreach (PlayFabGameContent content in gift.contents) {
@@ -101,6 +100,7 @@ public class RMGiftManager : SingletonBehaviour<RMGiftManager>, IPlayFabGiftDele
         if (!isGiftOnSave) {
 	        RMGifttData giftData = new RMGifttData();
 	        giftData.GiftID = gift.giftID;
+	        giftData.IsClaimed = true;
 	        PlayerDataManager.Instance.SaveData.GiftDataList.Add(giftData);
         }
 		PlayerDataManager.Instance.Save ();

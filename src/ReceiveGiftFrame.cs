@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Gift popup that runs the caller's callback with the gift on confirm, then destroys itself.
 /// </summary>
-public class ReceiveGiftFrame : MonoBehaviour {
+public class ReceiveGiftFrame : ScalingFrame {
 
     public Text title;
     public Text desc;
@@ -36,7 +36,7 @@ public class ReceiveGiftFrame : MonoBehaviour {
 
     public void HideModal()
     {
-        Destroy(gameObject);
+        DidPressBack();
     }
 
     public void DidConfirm()

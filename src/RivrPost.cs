@@ -25,7 +25,7 @@ public class Comment {
 /// </summary>
 [Serializable]
 public class RivrPost {
-    private string dte;
+    public string dte;
     public string img;
     public string msg;
     public List<Comment> cmts;

@@ -68,7 +68,7 @@ public class ScoreTaker : MonoBehaviour
         // the corners are swapped.
         Rect rect = new Rect(botleftSPos.x, botleftSPos.y, difference.x, difference.y);
 
-        _saver.TakeScreenshot("postgame_score_" + DateTime.Now.ToString("MM-dd-yy_hh-mm-ss"), rect, DidSaveScreenshot);
+        _saver.TakeScreenshot("postgame_score_" + DateTime.Now.ToString("MM-dd-yy_HH-mm-ss"), rect, DidSaveScreenshot);
     }
 
     public void DidSaveScreenshot(string filename)

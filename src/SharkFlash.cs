@@ -49,9 +49,9 @@ public class SharkFlash : MonoBehaviour
 
     void DidReceiveEvent(ChaseEvent chaseEvent)
     {
-        if (chaseEvent.chaseState == ChaseEvent.ChaseState.Begin)
+        if (chaseEvent.chaseState == ChaseEvent.ChaseState.Start)
         {
-            // Guards against starting a second pulse on a repeated Begin.
+            // Guards against starting a second pulse on a repeated Start.
             if (bIsPulsing == false)
             {
                 vignetteAlpha = 0.5f;

@@ -19,7 +19,7 @@ public class SplashEffect : MonoBehaviour
             var canSpawn = collider.GetComponent<Splasher>();
             // Rate limit per Splasher: at most one splash every spawnSpacing seconds, 0.1 by
             // default.
-            if (canSpawn.lastSpawnTime + spawnSpacing < Time.time)
+            if (canSpawn.canSplash && canSpawn.lastSpawnTime + spawnSpacing < Time.time)
             {
                 if (canSpawn.playSfx)
                 {
@@ -38,7 +38,7 @@ public class SplashEffect : MonoBehaviour
 
     public virtual void OnTriggerExit(Collider collider)
     {
-        if (collider.GetComponent<ExitSplasher>() != null)
+        if (collider.GetComponent<ExitSplasher>() != null && collider.GetComponent<ExitSplasher>().exitSplash)
         {
             var handler = collider.GetComponent<ExitSplasher>();
             var effect = ObjectRecycler.Instance.Spawn(handler.exitSplashEffect);

@@ -459,7 +459,7 @@ public class SystemRoot : MonoBehaviour
         string filename = string.Empty;
         // 9x16 has only two versions, and every size other than X1 gets SD. Other ratios have
         // three tiers.
-        if (GameDataManager.AspectRatio == GameDataManager.UIAspectRatio._9x16)
+        if (GameDataManager.AspectRatio == GameDataManager.ScreenAspectRatio.Widescreen)
         {
             if (GameDataManager.AssetSizeSuffix == GameDataManager.AssetSize.X1)
             {

@@ -149,7 +149,7 @@ namespace Tutorial
 
 		public void TryLoadGachaTutorial()
 		{
-			if(testMode)
+			if(testMode || currentData == gachaTutorial)
 			{
 				return;
 			}
@@ -246,9 +246,8 @@ namespace Tutorial
 				eventManager.RemoveListener<FrameLoadedEvent>(OnFrameLoaded);
 				eventManager.RemoveListener<TutorialActionEvent>(OnTutorialActionReceive);
 			}
-			// currentData stays set after the tutorial ends, so later taps and events still reach
-			// it.
 			currentData.OnTutorialComplete -= OnTutorialDataComplete;
+			currentData = null;
 
 		}
 		

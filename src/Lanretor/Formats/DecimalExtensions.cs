@@ -12,7 +12,7 @@ namespace Lanretor.Formats
       // case-insensitively. Several cultures can share a code, so list order decides which one
       // wins.
       var cultureInfo = CultureInfo.GetCultures(CultureTypes.SpecificCultures)
-                          .Select(c => new { c, r = new RegionInfo(c.LCID) })
+                          .Select(c => new { c, r = new RegionInfo(c.Name) })
                           .Where(a => a.r != null && a.r.ISOCurrencySymbol.ToUpper() == currencyCode.ToUpper())
                           .Select(a => a.c)
                           .FirstOrDefault();

@@ -178,7 +178,7 @@ namespace Lanretor.Input
         {
           pointDataList.Add(new PointData(touch));
           SwipeDirection swipeDirection = DetectSwipe(touch);
-          if (swipeDirection > 0)
+          if ((swipeDirection & _directions) > 0)
           {
             if (_minTouchesRequired > 1)
             {

@@ -12,10 +12,6 @@ namespace Lanretor.RowanMcPaddles
         BaseBehaviour
     {
         #region Member Variables
-        /// <summary>
-        /// When assigned in the inspector, Start treats the paddle as attached but never subscribes
-        /// to that boat's Died event.
-        /// </summary>
         [SerializeField] Boat _boat;
         [SerializeField] bool _isAttached;
 
@@ -40,7 +36,7 @@ namespace Lanretor.RowanMcPaddles
             }
             else
             {
-                _isAttached = true;
+                SetBoat(_boat);
             }
 
             _collider = GetComponent<BoxCollider>();

@@ -85,7 +85,7 @@ namespace Lanretor.RowanMcPaddles
             }
             else
             {
-                _isFlailing = false;
+                SetBoat(_boat);
             }
 
             _collider = GetComponent<BoxCollider>();
@@ -233,14 +233,13 @@ namespace Lanretor.RowanMcPaddles
             if (_submerged != null)
                 _submerged(this, _didSubmerge);
 
-            // Only bubbles stop; the ripples started alongside them keep following.
-            _emitter.StopEmittingBubbleEffects(_characterIdentifier);
+            _emitter.StopEmittingUnderwaterEffects(_characterIdentifier);
         }
         #endregion
 
         /// <summary>
-        /// Caches the result; a torso answers itself, otherwise the last other part with a higher
-        /// region value than this one wins, not the highest.
+        /// Caches the result; a torso answers itself, otherwise the part with the highest region
+        /// value wins.
         /// </summary>
         public RagdollBodyPart GetBiggestBodyPart()
         {
@@ -257,7 +256,7 @@ namespace Lanretor.RowanMcPaddles
 
             foreach (var part in _otherParts)
             {
-                if (part.BodyRegion > _bodyRegion)
+                if (part.BodyRegion > maxPart.BodyRegion)
                     maxPart = part;
             }
 

@@ -40,8 +40,8 @@ namespace Lanretor.RowanMcPaddles
         Dictionary<GameObject, ParticleSystem> _activePaddleSplashEffects;
         Dictionary<string, ParticleSystem> _activeFollowEffects;
         /// <summary>
-        /// Keyed by identifier plus "_bubbles" or "_ripples"; starting twice with the same
-        /// identifier throws on Add.
+        /// Keyed by identifier plus "_bubbles" or "_ripples"; starting again with the same
+        /// identifier first stops the earlier effect.
         /// </summary>
         Dictionary<string, Lanretor.Util.Task> _activeFollowTasks;
 
@@ -132,6 +132,7 @@ namespace Lanretor.RowanMcPaddles
             // The suffix keeps a character's bubble and ripple entries from colliding in the
             // shared dictionaries.
             var uniqueIdentifierKey = identifier + "_bubbles";
+            StopEmittingBubbleEffects(identifier);
             var bubbleEffectObject = ObjectRecycler.Instance.Spawn(bubblesEffectKey);
             var bubbleEffects = bubbleEffectObject.GetComponent<ParticleSystem>();
 
@@ -147,6 +148,7 @@ namespace Lanretor.RowanMcPaddles
         public void StartEmittingRippleEffects(GameObject sourceObject, string identifier)
         {
             var uniqueIdentifierKey = identifier + "_ripples";
+            StopEmittingRippleEffects(identifier);
             var rippleEffectObject = ObjectRecycler.Instance.Spawn(ripplesEffectKey);
             var rippleEffects = rippleEffectObject.GetComponent<ParticleSystem>();
 

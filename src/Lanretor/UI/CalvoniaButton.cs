@@ -48,7 +48,7 @@ namespace Lanretor.UI
             base.OnDisable();
             
 			onClick.RemoveListener(OnButtonClick);
-			DeregisterButton(buttonKey);
+			if (ButtonForKey(buttonKey) == this) DeregisterButton(buttonKey);
 		}
 
 		protected void OnButtonClick()

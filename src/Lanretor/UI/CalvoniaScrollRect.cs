@@ -43,7 +43,7 @@ namespace Lanretor.UI
 		{
 			base.OnDisable();
 
-			DeregisterScrollRect(scrollKey);
+			if (ScrollForKey(scrollKey) == this) DeregisterScrollRect(scrollKey);
 		}
 
 		public static void RegisterScrollRect(string key, CalvoniaScrollRect button)

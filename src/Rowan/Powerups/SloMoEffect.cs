@@ -14,8 +14,7 @@ namespace Rowan.Powerups {
         }
         public override void StartEffect(Boat boat) {
             base.StartEffect(boat);
-            // speedRatio is not used here; the scale is fixed at 0.7.
-            Time.timeScale = 0.7f;
+            Time.timeScale = speedRatio;
             // Scales the physics step with time so physics stays smooth, e.g. 0.02 × 0.7 = 0.014
             // seconds.
             Time.fixedDeltaTime = 0.02f * Time.timeScale;

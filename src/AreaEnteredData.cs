@@ -1,0 +1,4 @@
+public class AreaEnteredData : AnalyticsData
+{
+    public string areaID, characterID;
+}

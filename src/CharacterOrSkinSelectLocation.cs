@@ -1,0 +1,5 @@
+public enum CharacterOrSkinSelectLocation
+{
+    RivrSelection,
+    TrialOffer
+}

@@ -1,0 +1,7 @@
+public class CharacterSelectedData : AnalyticsData
+{
+    public string characterSetID, characterID, characterRarity;
+    public bool isTrial;
+    public string skinID, skinRarity;
+    public CharacterOrSkinSelectLocation gameLocation;
+}

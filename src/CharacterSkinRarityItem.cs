@@ -1,0 +1,8 @@
+using System;
+using Characters;
+
+[Serializable]
+public class CharacterSkinRarityItem : CharacterSkinItem
+{
+    public CharacterRarity rarity;
+}

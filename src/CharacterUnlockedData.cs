@@ -1,0 +1,5 @@
+public class CharacterUnlockedData : AnalyticsData
+{
+    public string characterSetID, characterID, characterRarity;
+    public UnlockMethod unlockMethod;
+}

@@ -1,0 +1,10 @@
+namespace Characters
+{
+    public enum AccessoryLocation
+    {
+        Head,
+        Face,
+        Back,
+        Boat
+    }
+}

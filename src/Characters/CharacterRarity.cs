@@ -1,0 +1,10 @@
+namespace Characters
+{
+    public enum CharacterRarity
+    {
+        Common,
+        Rare,
+        Epic,
+        Legendary
+    }
+}

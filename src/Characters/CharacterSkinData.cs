@@ -1,0 +1,16 @@
+using System;
+
+namespace Characters
+{
+    /// <summary>
+    /// One skin of a character: the skin used in a run, the one in the shop, optional own stats.
+    /// </summary>
+    [Serializable]
+    public class CharacterSkinData
+    {
+        public string key;
+        public CharacterSkin ingameSkin;
+        public CharacterSkin shopSkin;
+        public SkinStats stats;
+    }
+}

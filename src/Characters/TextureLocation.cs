@@ -1,0 +1,9 @@
+namespace Characters
+{
+    public enum TextureLocation
+    {
+        Body,
+        Boat,
+        Paddle
+    }
+}

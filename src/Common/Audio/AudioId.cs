@@ -1,0 +1,31 @@
+namespace Common.Audio
+{
+    public enum AudioId
+    {
+        None,
+        Bounce,
+        ButtonClick,
+        CameraShutter,
+        Cheer,
+        Chomp,
+        Coin1,
+        ConfettiExplosion,
+        CountupTick,
+        DeathStinger,
+        MenuClose,
+        MenuOpen,
+        PowerUpBooster,
+        PowerUpLife,
+        PowerUpMagnet,
+        PowerUpTime,
+        RustyClick,
+        WaterPlop,
+        WaterSplash,
+        TitleBGM,
+        InGameBGM,
+        PausedBGM,
+        DeadBGM,
+        HighScoreBGM,
+        RiverAmbience
+    }
+}

@@ -1,0 +1,4 @@
+namespace Common.Fsm
+{
+	public delegate void FsmActionRoutine(FsmState owner);
+}

@@ -1,0 +1,9 @@
+public enum FailureReason
+{
+    Default,
+    MovingObstacle,
+    StationaryObstacle,
+    RiverEdge,
+    Chaser,
+    Projectile
+}

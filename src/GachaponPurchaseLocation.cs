@@ -1,0 +1,5 @@
+public enum GachaponPurchaseLocation
+{
+    CharacterSelection,
+    RunResults
+}

@@ -1,0 +1,4 @@
+public interface IDailyQuestSource
+{
+    void DidClaimQuest();
+}

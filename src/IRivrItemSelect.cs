@@ -1,0 +1,4 @@
+public interface IRivrItemSelect
+{
+    void DidSelectItem(string characterKey);
+}

@@ -1,0 +1,4 @@
+public interface IRivrUpgradeSelect
+{
+    void DidSelectItem(string upgradeKey);
+}

@@ -1,0 +1,4 @@
+public class InterstitialAdShownData : AnalyticsData
+{
+    public InterstitialAdLocation gameLocation;
+}

@@ -1,0 +1,8 @@
+namespace Lanretor.Input
+{
+	public enum GestureRecognizerState
+	{
+		Possible = 0,
+		Recognized
+	}
+}

@@ -1,0 +1,9 @@
+namespace Lanretor.PlayFab
+{
+    public enum PlayFabArticleType
+    {
+        Default,
+        Preview,
+        Banner
+    }
+}

@@ -1,0 +1,8 @@
+namespace Lanretor.PlayFab
+{
+    public enum PlayFabSyncResolution
+    {
+        OverwriteLocalAndKeepCloud,
+        KeepLocalAndOverwriteCloud
+    }
+}

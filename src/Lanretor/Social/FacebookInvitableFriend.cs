@@ -1,0 +1,8 @@
+namespace Lanretor.Social
+{
+    public class FacebookInvitableFriend
+    {
+        public string id;
+        public string name;
+    }
+}

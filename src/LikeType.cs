@@ -1,0 +1,6 @@
+public enum LikeType
+{
+    Hrt,
+    LOL,
+    Wow
+}

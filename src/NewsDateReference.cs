@@ -1,0 +1,8 @@
+/// <summary>
+/// How a news item shows its date.
+/// </summary>
+public enum NewsDateReference
+{
+    DaysAgo,
+    ActualDate
+}

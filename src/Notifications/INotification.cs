@@ -1,0 +1,9 @@
+namespace Notifications
+{
+    public interface INotification
+    {
+        string Name { get; }
+
+        NotificationType GetNotificationType();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Notifications
+{
+    public enum NotificationType
+    {
+        ACHIEVEMENT
+    }
+}

@@ -1,0 +1,8 @@
+public enum ObstacleType
+{
+    Moving,
+    Stationary,
+    Land,
+    Chaser,
+    Projectile
+}

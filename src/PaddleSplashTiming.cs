@@ -1,0 +1,5 @@
+public enum PaddleSplashTiming
+{
+    OnEnter,
+    OnExit
+}

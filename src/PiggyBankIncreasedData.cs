@@ -1,0 +1,5 @@
+public class PiggyBankIncreasedData : AnalyticsData
+{
+    public int coinsSaved;
+    public SavingsSource savingsSource;
+}

@@ -1,0 +1,5 @@
+public class QuestCompletedData : AnalyticsData
+{
+    public string questID;
+    public int questNumber, duration, coinsSpent, coins;
+}

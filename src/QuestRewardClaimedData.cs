@@ -1,0 +1,5 @@
+public class QuestRewardClaimedData : AnalyticsData
+{
+    public string questID;
+    public int questNumber, coinsReceived, coins;
+}

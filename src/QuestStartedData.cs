@@ -1,0 +1,5 @@
+public class QuestStartedData : AnalyticsData
+{
+    public string questID;
+    public int questNumber;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// No caller fills this event yet; it is sent without parameters.
+/// </summary>
+public class QuestUpgradePurchasedData : AnalyticsData
+{
+}

@@ -1,0 +1,7 @@
+public enum RewardedAdLocation
+{
+    Quests,
+    Rivr,
+    RunContinue,
+    RunResults
+}

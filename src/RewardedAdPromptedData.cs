@@ -1,0 +1,6 @@
+public class RewardedAdPromptedData : AnalyticsData
+{
+    public RewardedAdType rewardedAdType;
+    public RewardedAdLocation gameLocation;
+    public int coins, iapsPurchased, rewardedAdsViewed;
+}

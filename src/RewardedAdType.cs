@@ -1,0 +1,7 @@
+public enum RewardedAdType
+{
+    BonusCoins,
+    BonusFollowers,
+    Continue,
+    NewQuest
+}

@@ -1,0 +1,5 @@
+public enum RivrIncomeCollectLocation
+{
+    RivrSelection,
+    RunResults
+}

@@ -1,0 +1,5 @@
+public class RivrIncomeCollectedData : AnalyticsData
+{
+    public int coinsReceived, coins;
+    public RivrIncomeCollectLocation gameLocation;
+}

@@ -1,0 +1,6 @@
+public class RivrUpgradePurchasedData : AnalyticsData
+{
+    public string characterID, upgradeID;
+    public int upgradeLevel, coinsSpent, coins;
+    public bool discounted;
+}

@@ -1,0 +1,11 @@
+namespace Rowan.Powerups
+{
+    public enum PowerupType
+    {
+        SpeedBoost,
+        SlowMotion,
+        CoinMagnet,
+        CoinShower,
+        ExtraLife
+    }
+}

@@ -1,0 +1,5 @@
+public enum ShopItemPurchaseLocation
+{
+    Shop,
+    QuickShop
+}

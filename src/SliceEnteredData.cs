@@ -1,0 +1,4 @@
+public class SliceEnteredData : AnalyticsData
+{
+    public string sliceID, characterID;
+}

@@ -1,0 +1,5 @@
+public class SocialLoginDisconnectedData : AnalyticsData
+{
+    public string socialMediaID;
+    public SocialLoginLocation gameLocation;
+}

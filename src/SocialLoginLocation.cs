@@ -1,0 +1,5 @@
+public enum SocialLoginLocation
+{
+    Leaderboards,
+    Settings
+}

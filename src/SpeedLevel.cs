@@ -1,0 +1,6 @@
+public enum SpeedLevel
+{
+    Low,
+    Medium,
+    High
+}

@@ -1,0 +1,6 @@
+public enum SplasherType
+{
+    Default,
+    Boat,
+    Body
+}

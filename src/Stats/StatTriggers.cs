@@ -1,0 +1,11 @@
+namespace Stats
+{
+    public enum StatTriggers
+    {
+        GetCharacter,
+        CollectCoin,
+        GameStart,
+        GameEnd,
+        ScoreTallied
+    }
+}

@@ -1,0 +1,6 @@
+public class TrialOfferPromptedData : AnalyticsData
+{
+    public string characterSetID, characterID, characterRarity;
+    public string skinID, skinRarity;
+    public int coins, iapsPurchased, rewardedAdsViewed;
+}

@@ -1,0 +1,6 @@
+public class TrialPurchasePromptedData : AnalyticsData
+{
+    public string characterSetID, characterID, characterRarity;
+    public string skinID, skinRarity;
+    public int coins, iapsPurchased, rewardedAdsViewed;
+}

@@ -1,0 +1,5 @@
+public class TutorialCompletedData : AnalyticsData
+{
+    public string tutorialID;
+    public int duration;
+}

@@ -1,0 +1,6 @@
+public class TutorialFailedData : AnalyticsData
+{
+    public string tutorialID;
+    public FailureReason failureReason;
+    public int duration;
+}

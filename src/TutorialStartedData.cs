@@ -1,0 +1,4 @@
+public class TutorialStartedData : AnalyticsData
+{
+    public string tutorialID;
+}

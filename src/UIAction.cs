@@ -1,0 +1,4 @@
+public enum UIAction
+{
+    Tap
+}

@@ -1,0 +1,11 @@
+public enum UILocation
+{
+    Achievements,
+    CharacterSelection,
+    Home,
+    News,
+    Quests,
+    RivrProfile,
+    RivrSelection,
+    RivrUpgrades
+}

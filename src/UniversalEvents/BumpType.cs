@@ -1,0 +1,8 @@
+namespace UniversalEvents
+{
+	public enum BumpType
+	{
+		Minor,
+		Major
+	}
+}

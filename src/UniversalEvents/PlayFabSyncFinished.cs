@@ -1,0 +1,8 @@
+using Lanretor.Events;
+
+namespace UniversalEvents
+{
+	public class PlayFabSyncFinished : GameEvent
+	{
+	}
+}

@@ -1,0 +1,6 @@
+public enum UnlockMethod
+{
+    Gachapon,
+    PromoBundlePurchase,
+    SinglePurchase
+}
