@@ -19,6 +19,7 @@ namespace Scenes
                 typeof(Frame).GetField("identifier", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(frame, Identifier(type));
                 manager.framePrefabs.Add(frame);
             }
+            SocialFramePrefabs.Complete(manager);
         }
 
         /// <summary>"mainmenu", "inapp", "PAUSEFRAME" ... as the code names them; else the lower-case class name without "Frame".</summary>
