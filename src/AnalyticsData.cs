@@ -28,7 +28,7 @@ public abstract class AnalyticsData
             {
                 name = name.Substring(0, name.Length - 4);
             }
-            return char.ToLowerInvariant(name[0]) + name.Substring(1);
+            return new Newtonsoft.Json.Serialization.CamelCaseNamingStrategy().GetPropertyName(name, false);
         }
     }
 

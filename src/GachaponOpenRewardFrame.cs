@@ -30,22 +30,22 @@ public class GachaponOpenRewardFrame : ScalingFrame
 
         CharacterRarity characterRarity = CharacterData.ConverRarity(rarity);
         CharacterSkinRarityItem item;
-        bool isNew;
+        bool isDuplicate;
         if (CharacterData.IsCharacter(rarity))
         {
             item = oddsList.GetRandomCharacter(characterRarity);
-            isNew = player.SetcharacterGachaponed(item.characterKey, true, characterRarity);
+            isDuplicate = player.SetcharacterGachaponed(item.characterKey, true, characterRarity);
             SingletonBehaviour<Stats.StatManager>.Instance.Trigger(Stats.StatTriggers.GetCharacter, 1);
         }
         else
         {
             item = oddsList.GetRandomAccessory(characterRarity);
-            isNew = player.SetAccessoryGachaponed(item.characterKey, item.skinKey, characterRarity);
+            isDuplicate = player.SetAccessoryGachaponed(item.characterKey, item.skinKey, characterRarity);
         }
 
         rewardText.text = Localizer.GetText(Localizer.GetCharacterTitleKey(item.characterKey + "." + item.skinKey));
         rarityText.text = characterRarity.ToString();
-        duplicateObject.SetActive(!isNew);
+        duplicateObject.SetActive(isDuplicate);
     }
 
     /// <summary>Opens the next queued capsule, or closes when none is left.</summary>

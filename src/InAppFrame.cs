@@ -336,6 +336,7 @@ public class InAppFrame : ScalingFrame, IInAppItemSource
     {
         PurchaseReceiver.Instance.isInitiallyRestoring = false;
         PurchaseReceiver.Instance.spawnPosition = this.transform.position;
+        PurchaseManager.Instance.Purchase(inAppData.productID);
     }
 
     public void BuyItem(string productId)

@@ -143,7 +143,7 @@ public class TestMover : MonoBehaviour
             clampedAngle = Mathf.Clamp(testAngle, -halfTurnDegrees, halfTurnDegrees);
             // Ratio is clamped divided by actual. For example, 100° with half = 75 gives 0.75, so
             // the Slerp lands at 75°.
-            ratio = Mathf.Abs(clampedAngle / testAngle);
+            ratio = testAngle == 0 ? 1 : Mathf.Abs(clampedAngle / testAngle);
             Vector3 newBoatDirection = Vector3.Slerp(Vector3.forward, boatDirection, ratio);
             boatDirection = newBoatDirection;
 

@@ -1,16 +1,26 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using Characters;
+using Lanretor.Monetization;
 using Lanretor.UI;
 using RowanMcpaddles;
+using Tutorial;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
 
 namespace Scenes
 {
     /// <summary>
     /// The frame prefabs RMFrameManager shows: one placeholder view per concrete frame class, with the
-    /// identifier the code and the tutorial data look for.
+    /// identifier the code and the tutorial data look for, then what each menu and shop prefab holds
+    /// beyond it (item prefabs, own-type parts, inspector-wired toggles and sliders, tutorial keys).
     /// </summary>
     public static class FramePrefabs
     {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
         public static void AddTo(RMFrameManager manager)
         {
             foreach (Type type in typeof(FramePrefabs).Assembly.GetTypes().Where(t => typeof(Frame).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters))
@@ -19,6 +29,7 @@ namespace Scenes
                 typeof(Frame).GetField("identifier", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(frame, Identifier(type));
                 manager.framePrefabs.Add(frame);
             }
+            Complete(manager);
             SocialFramePrefabs.Complete(manager);
         }
 
@@ -32,6 +43,193 @@ namespace Scenes
                 case "ScreenshotFrame": return "SCREENSHOTFRAME";
                 default: return type.Name.Replace("Frame", "").ToLowerInvariant();
             }
+        }
+
+        /// <summary>The menu, shop and modal frames, and the canvas, coin burst spawner and tutorial cutout beside them.</summary>
+        static void Complete(RMFrameManager manager)
+        {
+            // The frames' canvas: the tutorial cutout turns button positions into screen points through its camera.
+            Camera uiCamera = new GameObject("UICamera").AddComponent<Camera>();
+            uiCamera.transform.SetParent(manager.transform, false);
+            uiCamera.enabled = false;
+            manager.gameObject.AddComponent<Canvas>().worldCamera = uiCamera;
+
+            CoinRewardBurst burst = Views.Prefab<CoinRewardBurst>("CoinRewardBurst");
+            MainScene.Set(Views.Build<CoinBurstSpawner>("CoinBurstSpawner", manager.transform), "burstPrefab", burst);
+
+            TutorialCutout cutout = Views.Build<TutorialCutout>("TutorialCutout", manager.transform);
+            cutout.material = new Material((Shader)null);
+
+            InAppList inApps = Data.Load<InAppList>("InAppList.json");
+            CharacterList characters = GameDataManager.Instance.CharacterList;
+            RarityList rarities = Data.Load<RarityList>("RarityList.json");
+
+            MainMenuFrame menu = Prefab<MainMenuFrame>(manager);
+            Alias(menu, "playButton", "DidPressPlay");
+            Keyed(menu, "DidPressCharacterSelect", "characterselect");
+            Keyed(menu, "DidPressRivr", "rivr");
+            menu.gameObject.AddComponent<CalvoniaButtonGroup>();
+
+            CoinFrame coins = Prefab<CoinFrame>(manager);
+            coins.transform.Find("coinsToAddPanel").gameObject.AddComponent<Animator>();
+
+            SettingsFrame settings = Prefab<SettingsFrame>(manager);
+            settings.gameObject.AddComponent<Animator>();
+            Alias(settings, "facebookButton", "DidPressFacebook");
+            Alias(settings, "restorePurchaseObject", "DidPressRestorePurchases");
+            Toggle(settings, "bgmToggle", "ToggleBGM");
+            Toggle(settings, "sfxToggle", "ToggleSFX");
+            Slider sensitivity = settings.transform.Find("sensitivitySlider").GetComponent<Slider>();
+            sensitivity.maxValue = 100f;
+            sensitivity.onValueChanged.AddListener(Bind<UnityAction<float>>(settings, "DidAdjustSensitivity"));
+            settings.transform.Find("languageDropdown").GetComponent<Dropdown>().onValueChanged.AddListener(Bind<UnityAction<int>>(settings, "LanguageSelectionChanged"));
+            Handlers(settings, "ToggleDropDown", "ResetData", "SaveData");
+
+            PauseFrame pause = Prefab<PauseFrame>(manager);
+            Toggle(pause, "bgmToggle", "ToggleBGM");
+            Toggle(pause, "sfxToggle", "ToggleSFX");
+            Slider pauseSensitivity = pause.transform.Find("sensitivitySlider").GetComponent<Slider>();
+            pauseSensitivity.maxValue = 100f;
+            pauseSensitivity.onValueChanged.AddListener(Bind<UnityAction<float>>(pause, "DidAdjustSensitivity"));
+
+            Handlers(Prefab<CreditsFrame>(manager), "DidTap");
+
+            InAppFrame shop = Prefab<InAppFrame>(manager);
+            shop.gameObject.AddComponent<Animator>();
+            MainScene.Set(shop, "inAppList", inApps);
+            MainScene.Set(shop, "inAppItem", Views.Prefab<InAppItem>("InAppItem").gameObject);
+            Part<MessageBubble>(shop, "_multiplierBubble").gameObject.SetActive(false);
+            Part<CoinDoublerButtonFX>(shop, "coinDoublerFX").transform.Find("activeObject").gameObject.SetActive(false);
+            Alias(shop, "coinMultiplierButton", "DidPressCoinMultiplier");
+            Alias(shop, "promoButton", "DidPressBuyBundleButton");
+            // The shop fills its prices on focus, which it has when it is shown.
+            manager.ShowedFrame += frame => (frame as InAppFrame)?.DidFocus();
+
+            PiggyBankFrame piggy = Prefab<PiggyBankFrame>(manager);
+            piggy.inAppList = inApps;
+            Alias(piggy, "buyButton", "DidPressBuy");
+            Replace(piggy, "animator", piggy.gameObject.AddComponent<Animator>());
+            RuntimeAnimatorController pig = new RuntimeAnimatorController();
+            pig.Add("Break", 1.5f, (0.8f, "PlayPiggyPopParticles"), (1.4f, "DidFinishParticles"));
+            piggy.animator.runtimeAnimatorController = pig;
+
+            CharacterSelectFrame select = Prefab<CharacterSelectFrame>(manager);
+            Alias(select, "selectButton", "DidPressSelect");
+            Alias(select, "buyButton", "DidPressBuy");
+            Keyed(select, "DidPressGachapon", "gachapon");
+            select.gameObject.AddComponent<CalvoniaButtonGroup>();
+
+            CharacterStatsFrame stats = Prefab<CharacterStatsFrame>(manager);
+            foreach (string row in new[] { "speedItem", "turnItem", "jumpItem", "scoreItem" })
+            {
+                CharacterStatItem item = Part<CharacterStatItem>(stats, row);
+                MainScene.Set(item, "stars", Enumerable.Range(0, 5).Select(i => Views.Build<CharacterStatStar>("star" + i, item.transform)).ToArray());
+            }
+
+            GachaponFrame gachapon = Prefab<GachaponFrame>(manager);
+            Keyed(gachapon, "DidPressBuy", "buy");
+            Alias(gachapon, "buyButton", "DidPressBuy");
+            gachapon.gameObject.AddComponent<CalvoniaButtonGroup>();
+
+            MainScene.Set(Prefab<GachaponOpenRewardFrame>(manager), "oddsList", Data.Load<RandomizedOddsList>("RandomizedOddsList.json"));
+
+            foreach (CharacterData character in characters.Characters.Where(c => c.shopPrefab == null))
+            {
+                character.shopPrefab = Views.Prefab<CharacterSkinPlacer>("shop_" + character.key).gameObject;
+            }
+            TrialFrame trial = Prefab<TrialFrame>(manager);
+            trial.characterList = characters;
+            MainScene.Set(trial, "rarityList", rarities);
+            Handlers(trial, "DidStartTrial", "ShowCharacterInfo");
+
+            CharacterBundleFrame bundle = Prefab<CharacterBundleFrame>(manager);
+            MainScene.Set(bundle, "characterList", Data.Load<CharacterInappList>("CharacterInappList.json"));
+            MainScene.Set(bundle, "characters", characters);
+            bundle.singleObject = BundleItem("BuySingle", rarities);
+            bundle.bundleObject = BundleItem("BuyBundle", rarities);
+
+            Alias(Prefab<TutorialPlayFrame>(manager), "playButton", "DidPressPlay");
+            Handlers(Prefab<TwoButtonModalFrame>(manager), "DidConfirm", "DidCancel");
+            Handlers(Prefab<ConflictResolverFrame>(manager), "DidConfirm", "DidCancel");
+            ResetDataModal reset = Prefab<ResetDataModal>(manager);
+            Alias(reset, "yesButton", "DidPressConfirm");
+            reset.transform.Find("disabledYesButtonLabel").SetParent(reset.transform.Find("disabledYesButton"), false);
+        }
+
+        static T Prefab<T>(RMFrameManager manager) where T : Frame
+        {
+            return (T)manager.framePrefabs.Find(f => f.GetType() == typeof(T));
+        }
+
+        /// <summary>A card of the bundle offer: the item view on a keyless button that the frame wires.</summary>
+        static GameObject BundleItem(string name, RarityList rarities)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(Views.PrefabRoot, false);
+            go.AddComponent<RectTransform>();
+            go.AddComponent<CalvoniaButton>().autoRegister = false;
+            MainScene.Set(go.AddComponent<CharacterBundleFrameItem>(), "rarityList", rarities);
+            Views.Fill(go.GetComponent<CharacterBundleFrameItem>());
+            return go;
+        }
+
+        /// <summary>A child with a filled component of an own type, set into the owner's field of that name.</summary>
+        static T Part<T>(Component owner, string field) where T : Component
+        {
+            T part = Views.Build<T>(field, owner.transform);
+            MainScene.Set(owner, field, part);
+            return part;
+        }
+
+        /// <summary>An AnimatedToggle, on by default as in the prefab, whose changes go to the owner's handler.</summary>
+        static void Toggle(Component owner, string field, string handler)
+        {
+            Toggle toggle = Part<AnimatedToggle>(owner, field).GetComponent<Toggle>();
+            toggle.isOn = true;
+            toggle.onValueChanged.AddListener(Bind<UnityAction<bool>>(owner, handler));
+        }
+
+        /// <summary>A delegate of type D bound to the owner's method, so Instantiate rebinds it to the copy.</summary>
+        static D Bind<D>(Component owner, string method) where D : Delegate
+        {
+            return (D)Delegate.CreateDelegate(typeof(D), owner, owner.GetType().GetMethod(method));
+        }
+
+        /// <summary>Buttons named after and wired to handlers that the inspector wires but that are not DidPress....</summary>
+        static void Handlers(Component owner, params string[] methods)
+        {
+            foreach (string method in methods)
+            {
+                GameObject go = new GameObject(method);
+                go.transform.SetParent(owner.transform, false);
+                go.AddComponent<Button>().onClick.AddListener(Bind<UnityAction>(owner, method));
+            }
+        }
+
+        /// <summary>Makes the handler's button a CalvoniaButton with the tutorial key, on a RectTransform the cutout can point at.</summary>
+        static void Keyed(Component owner, string handler, string key)
+        {
+            UnityEngine.Object.DestroyImmediate(owner.transform.Find(handler).gameObject);
+            GameObject go = new GameObject(handler);
+            go.transform.SetParent(owner.transform, false);
+            go.AddComponent<RectTransform>();
+            CalvoniaButton button = go.AddComponent<CalvoniaButton>();
+            button.buttonKey = key;
+            button.onClick.AddListener(Bind<UnityAction>(owner, handler));
+        }
+
+        /// <summary>The field (a Button or GameObject) is the handler's button itself, as in the prefab.</summary>
+        static void Alias(Component owner, string field, string handler)
+        {
+            Button button = owner.transform.Find(handler).GetComponent<Button>();
+            Replace(owner, field, owner.GetType().GetField(field, Fields).FieldType == typeof(GameObject) ? (object)button.gameObject : button);
+        }
+
+        /// <summary>Sets the field and removes the placeholder child Views made for it.</summary>
+        static void Replace(Component owner, string field, object value)
+        {
+            UnityEngine.Object.DestroyImmediate(owner.transform.Find(field).gameObject);
+            MainScene.Set(owner, field, value);
         }
     }
 }

@@ -79,7 +79,8 @@ namespace Scenes
                 if (c.transform.Find(m.Name) == null)
                 {
                     Button button = Child(c.transform, m.Name, typeof(Button)) as Button;
-                    button.onClick.AddListener(() => m.Invoke(c, null));
+                    // Bound to the component itself, so Instantiate rebinds the copy's button to the copy.
+                    button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), c, m));
                 }
             }
         }

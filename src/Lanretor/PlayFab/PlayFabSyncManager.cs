@@ -112,7 +112,7 @@ namespace Lanretor.PlayFab
                     if (resolution == PlayFabSyncResolution.OverwriteLocalAndKeepCloud)
                     {
                         DataManager.Instance.SetSaveData(saveDataSlot, cloud);
-                        Remember(cloud);
+                        Remember(Stamp(cloud));
                         Finish(true);
                     }
                     else
@@ -125,9 +125,11 @@ namespace Lanretor.PlayFab
 
         void Push(PlayFabData local)
         {
+            // The stamp sent, not the one a save made meanwhile gives the local data.
+            string sent = Stamp(local);
             PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { SlotKey, DataManager.Instance.ToJson(local) } } }, result =>
             {
-                Remember(local);
+                Remember(sent);
                 Finish(true);
             }, error => Finish(false));
         }
@@ -137,9 +139,9 @@ namespace Lanretor.PlayFab
             return data.DataTimestamp.ToString("o");
         }
 
-        static void Remember(PlayFabData data)
+        static void Remember(string stamp)
         {
-            PlayerPrefs.SetString(SYNCED_STAMP_KEY, Stamp(data));
+            PlayerPrefs.SetString(SYNCED_STAMP_KEY, stamp);
             PlayerPrefs.Save();
         }
 

@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Facebook.Unity;
+using Lanretor.Data;
+using Lanretor.Events;
+using Lanretor.PlayFab;
+using Lanretor.Social;
+using PlayFab;
+using PlayFab.ClientModels;
+using Scenes;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The server and Facebook wrappers as the game's own managers use them.</summary>
+public class ServiceTests : GameTest
+{
+    static PlayerDataManager Players => PlayerDataManager.Instance;
+
+    static T Shown<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
+
+    [Fact]
+    public void J39_GiftFromTitleData_IsClaimedOnce()
+    {
+        BootToMenu();
+        double coins = Players.GetCoins();
+        MainMenuFrame menu = Shown<MainMenuFrame>();
+
+        menu.ClaimGiftTest();
+        Assert.True(RunUntil(() => Shown<ReceiveGiftFrame>() != null, 10));
+        ReceiveGiftFrame gift = Shown<ReceiveGiftFrame>();
+        Assert.Equal("A gift for you!", gift.title.text);
+        Driver.Click("DidConfirm");
+        Player.Frames(30);
+        Assert.Equal(coins + 500, Players.GetCoins());
+        Assert.True(RMGiftManager.Instance.HasClaimedGift("gift-welcome"));
+
+        menu.ClaimGiftTest();
+        Player.Frames(10);
+        Assert.Null(Shown<ReceiveGiftFrame>());
+        Assert.Equal(coins + 500, Players.GetCoins());
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void J40_PromoSets_AreIngestedAndSoldOutAtTheirPurchaseLimit()
+    {
+        BootToMenu();
+        List<PlayFabPromoItemSet> sets = null;
+        RMPromoManager.Instance.FetchPromos((manager, fetched) => sets = fetched);
+        Assert.True(RunUntil(() => sets != null, 10));
+        PlayFabPromoItemSet set = Assert.Single(sets);
+        Assert.Equal("set-winter", set.setID);
+        Assert.Equal(new[] { "promo.bundle.1" }, set.activeItems);
+        Assert.Equal(5000, PlayFabPromoManager.Instance.availablePromoItemsDict["promo.bundle.1"].contents[0].quantity);
+        RMPromoSetData saved = Assert.Single(Players.SaveData.PromoDataList);
+        Assert.Equal("set-winter", saved.SetID);
+        Assert.Equal("promo.bundle.1", Assert.Single(saved.Items).ProductID);
+
+        // The set allows one purchase: once bought, it is still listed but has nothing left on sale.
+        RMPromoManager.Instance.PurchasePromoItem("set-winter", "promo.bundle.1", DateTime.Now);
+        sets = null;
+        RMPromoManager.Instance.FetchPromos((manager, fetched) => sets = fetched);
+        Assert.True(RunUntil(() => sets != null, 10));
+        Assert.Empty(Assert.Single(sets).activeItems);
+        Assert.Equal(1, RMPromoManager.Instance.TimesPurchased("promo.bundle.1"));
+        Assert.Single(Players.SaveData.PromoDataList);
+        Assert.Empty(Errors);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void J5_FacebookLogin_RaisesFBLoggedIn_OrAnErrorWhenCancelled(bool cancel)
+    {
+        BootToMenu();
+        int loggedIn = 0, failed = 0;
+        EventManager.Instance.AddListener<FBLoggedIn>(e => loggedIn++);
+        EventManager.Instance.AddListener<FBLoggedInError>(e => failed++);
+        FB.CancelLogin = cancel;
+
+        RMFBManager.Instance.LoginFB();
+        Assert.True(RunUntil(() => loggedIn + failed > 0, 10));
+        Assert.Equal(cancel ? 0 : 1, loggedIn);
+        Assert.Equal(cancel ? 1 : 0, failed);
+        Assert.Equal(!cancel, FacebookManager.Instance.IsLoggedIn);
+
+        // A login links the server account, which then carries the Facebook name.
+        if (!cancel)
+        {
+            Player.Frames(5);
+            string name = null;
+            PlayFabManager.Instance.FetchProfileName(PlayFabManager.Instance.PlayFabId, (m, n) => name = n, (m, e) => name = e);
+            Assert.True(RunUntil(() => name != null, 10));
+            Assert.Equal(FB.LocalUserName, name);
+        }
+        Assert.Empty(Errors);
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void J6_DifferingCloudSave_GoesToTheConflictFrame(bool useCloud)
+    {
+        BootToMenu();
+        PlayFabSyncManager sync = PlayFabSyncManager.Instance;
+        string slotKey = "SaveData" + sync.saveDataSlot;
+
+        // Another device saved 12345 coins to the same account.
+        PlayerData other = (PlayerData)DataManager.Instance.FromJson(DataManager.Instance.ToJson(Players.SaveData));
+        other.PlayerInfo.Resources.Coins = 12345;
+        other.DataTimestamp = DateTime.Now.AddMinutes(5);
+        bool written = false;
+        PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { slotKey, DataManager.Instance.ToJson(other) } } }, r => written = true, null);
+        Assert.True(RunUntil(() => written, 10));
+
+        Players.AddCoins(10, -1f);
+        double local = Players.GetCoins();
+        Assert.True(RunUntil(() => Shown<ConflictResolverFrame>() != null, 10));
+        ConflictResolverFrame frame = Shown<ConflictResolverFrame>();
+        Assert.Equal("Save conflict", frame.title.text);
+        Assert.Contains(12345d.ToString("n0"), frame.desc.text);
+        int synced = 0;
+        sync.Synced += s => synced++;
+        Driver.Click(useCloud ? "DidConfirm" : "DidCancel");
+        Assert.True(RunUntil(() => synced > 0, 60));
+        Player.Frames(30);
+        Assert.Equal(useCloud ? 12345 : local, Players.GetCoins());
+
+        UserDataRecord cloud = null;
+        PlayFabClientAPI.GetUserData(new GetUserDataRequest { Keys = new List<string> { slotKey } }, r => cloud = r.Data[slotKey], null);
+        Assert.True(RunUntil(() => cloud != null, 10));
+        Assert.Equal(useCloud ? 12345 : local, ((PlayerData)DataManager.Instance.FromJson(cloud.Value)).PlayerInfo.Resources.Coins);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void J6_Offline_SavesStayOnTheDeviceAndFetchesFail_UntilTheServerIsBack()
+    {
+        PlayFabServer.Offline = true;
+        BootToMenu();
+        PlayFabSyncManager sync = PlayFabSyncManager.Instance;
+        Assert.False(sync.IsOnline());
+
+        Players.AddCoins(10, -1f);
+        string file = Path.Combine(Application.persistentDataPath, "save" + sync.saveDataSlot + ".json");
+        Assert.Equal(Players.GetCoins(), ((PlayerData)DataManager.Instance.FromJson(File.ReadAllText(file))).PlayerInfo.Resources.Coins);
+
+        bool answered = false;
+        Players.GetLeaderBoardsGlobal((m, entries) => answered = true);
+        Shown<MainMenuFrame>().ClaimGiftTest();
+        RMPromoManager.Instance.FetchPromos((m, sets) => answered = true);
+        Player.Frames(10);
+        Assert.False(answered);
+        Assert.Null(Shown<ReceiveGiftFrame>());
+        Assert.Empty(Players.SaveData.GiftDataList);
+        Assert.Empty(Players.SaveData.PromoDataList);
+
+        PlayFabServer.Offline = false;
+        int synced = 0;
+        sync.Synced += s => synced++;
+        Players.AddCoins(10, -1f);
+        Assert.True(RunUntil(() => synced > 0, 20));
+        Assert.True(sync.IsOnline());
+        Assert.Empty(Errors);
+    }
+}
