@@ -102,8 +102,6 @@ namespace Scenes
             Part<CoinDoublerButtonFX>(shop, "coinDoublerFX").transform.Find("activeObject").gameObject.SetActive(false);
             Alias(shop, "coinMultiplierButton", "DidPressCoinMultiplier");
             Alias(shop, "promoButton", "DidPressBuyBundleButton");
-            // The shop fills its prices on focus, which it has when it is shown.
-            manager.ShowedFrame += frame => (frame as InAppFrame)?.DidFocus();
 
             PiggyBankFrame piggy = Prefab<PiggyBankFrame>(manager);
             piggy.inAppList = inApps;

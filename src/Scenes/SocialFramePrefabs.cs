@@ -61,17 +61,10 @@ namespace Scenes
             Under(gift, "okButtonText", "DidConfirm");
         }
 
-        /// <summary>
-        /// The frames that build their lists in DidFocus get it when shown, as the frame is focused then;
-        /// the shop asks for its promo once it has started (ShowPromo has no caller in the scripts).
-        /// </summary>
+        /// <summary>The shop asks for its promo once it has started (ShowPromo has no caller in the scripts).</summary>
         static void DidShow(Frame frame)
         {
-            if (frame is RivrFrame || frame is AchievementsFrame)
-            {
-                frame.DidFocus();
-            }
-            else if (frame is InAppFrame)
+            if (frame is InAppFrame)
             {
                 frame.Invoke("ShowPromo", 0f);
             }

@@ -55,7 +55,18 @@ namespace Lanretor.UI
         public void Show()
         {
             DidShow();
+            StartCoroutine(FocusDelayed());
             DidLoadFrameDelayed();
+        }
+
+        /// <summary>A frame that is still on top one frame after its show gets DidFocus, as when it is uncovered.</summary>
+        IEnumerator FocusDelayed()
+        {
+            yield return null;
+            if (isFocused)
+            {
+                DidFocus();
+            }
         }
 
         protected virtual void DidShow()
