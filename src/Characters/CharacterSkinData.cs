@@ -9,6 +9,8 @@ namespace Characters
     public class CharacterSkinData
     {
         public string key;
+        /// <summary>The rarity the scene code gives the skin's assets.</summary>
+        public CharacterRarity rarity;
         public CharacterSkin ingameSkin;
         public CharacterSkin shopSkin;
         public SkinStats stats;

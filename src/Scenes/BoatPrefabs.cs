@@ -24,6 +24,7 @@ namespace Scenes
                     if (skin.ingameSkin == null)
                     {
                         skin.ingameSkin = Skin(character.key, skin.key);
+                        skin.ingameSkin.rarity = skin.rarity;
                     }
                 }
             }

@@ -151,7 +151,7 @@ namespace Scenes
             Part<MessageBubble>(frame, "_rivrBubble").gameObject.SetActive(false);
             Part<LoadingSpinner>(frame, "_spinner").gameObject.SetActive(false);
             frame.transform.Find("_loadingBG").gameObject.SetActive(false);
-            Part<ScoreTaker>(frame, "_scoreTaker");
+            Part<ImageSaver>(Part<ScoreTaker>(frame, "_scoreTaker"), "_saver");
         }
 
         /// <summary>A results row: the handler's button as a CalvoniaButtonImage with an outlined label.</summary>
