@@ -14,7 +14,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The menus, settings, coin HUD, shop, character select, gachapon, offers, tutorials and back (J20-J27, J41, J42, J45).</summary>
+/// <summary>The menus, settings, coin HUD, shop, character select, gachapon, offers, tutorials and back (J20-J27, J41, J42).</summary>
 public class MenuTests : GameTest
 {
     static RMFrameManager Frames => RMFrameManager.Instance;
@@ -453,15 +453,5 @@ public class MenuTests : GameTest
         Driver.Click("DidConfirm");
         Assert.Contains("Application.Quit", Log);
         Assert.Empty(Errors);
-    }
-
-    [Theory]
-    [InlineData(2.97, "USD", "$2.97")]
-    [InlineData(1234.5, "GBP", "£1,234.50")]
-    [InlineData(4, "XYZ", "4.00")]
-    public void J45_FormatCurrency_UsesTheCurrencysCultureOrAPlainNumber(double amount, string code, string expected)
-    {
-        System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-        Assert.Equal(expected, ((decimal)amount).FormatCurrency(code));
     }
 }

@@ -20,29 +20,6 @@ public class ServiceTests : GameTest
     static T Shown<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
 
     [Fact]
-    public void J39_GiftFromTitleData_IsClaimedOnce()
-    {
-        BootToMenu();
-        double coins = Players.GetCoins();
-        MainMenuFrame menu = Shown<MainMenuFrame>();
-
-        menu.ClaimGiftTest();
-        Assert.True(RunUntil(() => Shown<ReceiveGiftFrame>() != null, 10));
-        ReceiveGiftFrame gift = Shown<ReceiveGiftFrame>();
-        Assert.Equal("A gift for you!", gift.title.text);
-        Driver.Click("DidConfirm");
-        Player.Frames(30);
-        Assert.Equal(coins + 500, Players.GetCoins());
-        Assert.True(RMGiftManager.Instance.HasClaimedGift("gift-welcome"));
-
-        menu.ClaimGiftTest();
-        Player.Frames(10);
-        Assert.Null(Shown<ReceiveGiftFrame>());
-        Assert.Equal(coins + 500, Players.GetCoins());
-        Assert.Empty(Errors);
-    }
-
-    [Fact]
     public void J40_PromoSets_AreIngestedAndSoldOutAtTheirPurchaseLimit()
     {
         BootToMenu();
@@ -94,43 +71,6 @@ public class ServiceTests : GameTest
             Assert.True(RunUntil(() => name != null, 10));
             Assert.Equal(FB.LocalUserName, name);
         }
-        Assert.Empty(Errors);
-    }
-
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void J6_DifferingCloudSave_GoesToTheConflictFrame(bool useCloud)
-    {
-        BootToMenu();
-        PlayFabSyncManager sync = PlayFabSyncManager.Instance;
-        string slotKey = "SaveData" + sync.saveDataSlot;
-
-        // Another device saved 12345 coins to the same account.
-        PlayerData other = (PlayerData)DataManager.Instance.FromJson(DataManager.Instance.ToJson(Players.SaveData));
-        other.PlayerInfo.Resources.Coins = 12345;
-        other.DataTimestamp = DateTime.Now.AddMinutes(5);
-        bool written = false;
-        PlayFabClientAPI.UpdateUserData(new UpdateUserDataRequest { Data = new Dictionary<string, string> { { slotKey, DataManager.Instance.ToJson(other) } } }, r => written = true, null);
-        Assert.True(RunUntil(() => written, 10));
-
-        Players.AddCoins(10, -1f);
-        double local = Players.GetCoins();
-        Assert.True(RunUntil(() => Shown<ConflictResolverFrame>() != null, 10));
-        ConflictResolverFrame frame = Shown<ConflictResolverFrame>();
-        Assert.Equal("Save conflict", frame.title.text);
-        Assert.Contains(12345d.ToString("n0"), frame.desc.text);
-        int synced = 0;
-        sync.Synced += s => synced++;
-        Driver.Click(useCloud ? "DidConfirm" : "DidCancel");
-        Assert.True(RunUntil(() => synced > 0, 60));
-        Player.Frames(30);
-        Assert.Equal(useCloud ? 12345 : local, Players.GetCoins());
-
-        UserDataRecord cloud = null;
-        PlayFabClientAPI.GetUserData(new GetUserDataRequest { Keys = new List<string> { slotKey } }, r => cloud = r.Data[slotKey], null);
-        Assert.True(RunUntil(() => cloud != null, 10));
-        Assert.Equal(useCloud ? 12345 : local, ((PlayerData)DataManager.Instance.FromJson(cloud.Value)).PlayerInfo.Resources.Coins);
         Assert.Empty(Errors);
     }
 

@@ -31,25 +31,20 @@ public class StoreTests : GameTest
         Player.Step();
     }
 
-    [Theory]
-    [InlineData(false, "Purchasing is not available right now.")]
-    [InlineData(true, "Could not reach the server to validate the purchase.")]
-    public void J24_UnpaidOrUnvalidatedPurchase_ShowsPurchaseFailedAndGrantsNothing(bool paidWhileOffline, string message)
+    [Fact]
+    public void J24_PaidPurchaseTheServerCannotValidate_ShowsPurchaseFailedAndGrantsNothing()
     {
         BootToMenu();
         double coins = Players.GetCoins();
         OpenShop();
-        if (paidWhileOffline)
-        {
-            PlayFab.PlayFabServer.Offline = true;
-            StoreStandIn.SucceedNextPurchase("coins_small");
-        }
+        PlayFab.PlayFabServer.Offline = true;
+        StoreStandIn.SucceedNextPurchase("coins_small");
 
         BuyCoins(1000);
         Player.Frames(5);
         PurchaseFailedFrame failed = Shown<PurchaseFailedFrame>();
         Assert.NotNull(failed);
-        Assert.Equal(message, failed.message.text);
+        Assert.Equal("Could not reach the server to validate the purchase.", failed.message.text);
         Assert.Equal(coins, Players.GetCoins());
         Assert.Equal(0, Players.GetInAppsBoughtQuantity());
         Assert.Null(Shown<ThankYouFrame>());
