@@ -154,7 +154,7 @@ namespace Scenes
             reset.transform.Find("disabledYesButtonLabel").SetParent(reset.transform.Find("disabledYesButton"), false);
         }
 
-        static T Prefab<T>(RMFrameManager manager) where T : Frame
+        internal static T Prefab<T>(RMFrameManager manager) where T : Frame
         {
             return (T)manager.framePrefabs.Find(f => f.GetType() == typeof(T));
         }
@@ -172,7 +172,7 @@ namespace Scenes
         }
 
         /// <summary>A child with a filled component of an own type, set into the owner's field of that name.</summary>
-        static T Part<T>(Component owner, string field) where T : Component
+        internal static T Part<T>(Component owner, string field) where T : Component
         {
             T part = Views.Build<T>(field, owner.transform);
             MainScene.Set(owner, field, part);
@@ -188,13 +188,14 @@ namespace Scenes
         }
 
         /// <summary>A delegate of type D bound to the owner's method, so Instantiate rebinds it to the copy.</summary>
-        static D Bind<D>(Component owner, string method) where D : Delegate
+        internal static D Bind<D>(Component owner, string method) where D : Delegate
         {
-            return (D)Delegate.CreateDelegate(typeof(D), owner, owner.GetType().GetMethod(method));
+            Type[] parameters = typeof(D).GetMethod("Invoke").GetParameters().Select(p => p.ParameterType).ToArray();
+            return (D)Delegate.CreateDelegate(typeof(D), owner, owner.GetType().GetMethod(method, parameters));
         }
 
         /// <summary>Buttons named after and wired to handlers that the inspector wires but that are not DidPress....</summary>
-        static void Handlers(Component owner, params string[] methods)
+        internal static void Handlers(Component owner, params string[] methods)
         {
             foreach (string method in methods)
             {
@@ -217,16 +218,20 @@ namespace Scenes
         }
 
         /// <summary>The field (a Button or GameObject) is the handler's button itself, as in the prefab.</summary>
-        static void Alias(Component owner, string field, string handler)
+        internal static void Alias(Component owner, string field, string handler)
         {
             Button button = owner.transform.Find(handler).GetComponent<Button>();
             Replace(owner, field, owner.GetType().GetField(field, Fields).FieldType == typeof(GameObject) ? (object)button.gameObject : button);
         }
 
-        /// <summary>Sets the field and removes the placeholder child Views made for it.</summary>
-        static void Replace(Component owner, string field, object value)
+        /// <summary>Sets the field, removing the placeholder child Views made for it.</summary>
+        internal static void Replace(Component owner, string field, object value)
         {
-            UnityEngine.Object.DestroyImmediate(owner.transform.Find(field).gameObject);
+            Transform placeholder = owner.transform.Find(field);
+            if (placeholder != null && !ReferenceEquals(placeholder.gameObject, value) && !(value is Component c && c.transform == placeholder))
+            {
+                UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
+            }
             MainScene.Set(owner, field, value);
         }
     }

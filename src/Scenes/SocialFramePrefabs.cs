@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using EnhancedUI.EnhancedScroller;
 using Lanretor.UI;
 using Lanretor.UI.Effects;
@@ -8,6 +7,7 @@ using RowanMcpaddles;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static Scenes.FramePrefabs;
 
 namespace Scenes
 {
@@ -18,8 +18,6 @@ namespace Scenes
     /// </summary>
     public static class SocialFramePrefabs
     {
-        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
         public static void Complete(RMFrameManager manager)
         {
             // The coin HUD carries the tag RivrFrame looks for before it credits collected income.
@@ -76,7 +74,7 @@ namespace Scenes
             DailyQuestItem item = Views.Prefab<DailyQuestItem>("DailyQuestItem");
             item.gameObject.AddComponent<Animator>();
             Part<RivrUpgradeProgressBar>(item, "progressBar");
-            Wire(item.transform.Find("claimButton").gameObject.AddComponent<Button>(), item, "OnClaimPressed");
+            item.transform.Find("claimButton").gameObject.AddComponent<Button>().onClick.AddListener(Bind<UnityAction>(item, "OnClaimPressed"));
             foreach (string child in new[] { "questName", "questDescription", "reward", "reward2", "progressBar", "claimButton", "doneMarker" })
             {
                 Under(item, child, "activeObject");
@@ -109,7 +107,7 @@ namespace Scenes
 
             AchievementsItem item = Views.Prefab<AchievementsItem>("AchievementsItem");
             Part<RivrUpgradeProgressBar>(item, "progressBar");
-            Wire(item.transform.Find("claimButton").gameObject.AddComponent<Button>(), item, "OnClaimPressed");
+            item.transform.Find("claimButton").gameObject.AddComponent<Button>().onClick.AddListener(Bind<UnityAction>(item, "OnClaimPressed"));
             Replace(frame, "achievementItemPrefab", item.gameObject);
             LeaderboardItem row = Views.Prefab<LeaderboardItem>("LeaderboardItem");
             row.highlight.SetActive(false);
@@ -127,7 +125,7 @@ namespace Scenes
             MainScene.Set(tab, "_bottomImage", new GameObject("bottom").AddComponent<Image>());
             tab.TopImage.transform.SetParent(tab.transform, false);
             tab.BottomImage.transform.SetParent(tab.transform, false);
-            Wire(tab, owner, handler);
+            tab.onClick.AddListener(Bind<UnityAction>(owner, handler));
             Replace(owner, field, tab);
         }
 
@@ -258,37 +256,6 @@ namespace Scenes
             return cell;
         }
 
-        static T Prefab<T>(RMFrameManager manager) where T : Frame
-        {
-            return (T)manager.framePrefabs.Find(f => f.GetType() == typeof(T));
-        }
-
-        /// <summary>A child with a filled component of an own type, set into the owner's field of that name.</summary>
-        static T Part<T>(Component owner, string field) where T : Component
-        {
-            T part = Views.Build<T>(field, owner.transform);
-            MainScene.Set(owner, field, part);
-            return part;
-        }
-
-        /// <summary>Sets the field, removing the placeholder child Views made for it.</summary>
-        static void Replace(Component owner, string field, object value)
-        {
-            Transform placeholder = owner.transform.Find(field);
-            if (placeholder != null && !ReferenceEquals(placeholder.gameObject, value) && !(value is Component c && c.transform == placeholder))
-            {
-                UnityEngine.Object.DestroyImmediate(placeholder.gameObject);
-            }
-            MainScene.Set(owner, field, value);
-        }
-
-        /// <summary>The field (a Button or GameObject) is the handler's button itself.</summary>
-        static void Alias(Component owner, string field, string handler)
-        {
-            Button button = owner.transform.Find(handler).GetComponent<Button>();
-            Replace(owner, field, owner.GetType().GetField(field, Fields).FieldType == typeof(GameObject) ? (object)button.gameObject : button);
-        }
-
         /// <summary>The handler's button as a CalvoniaButton the code registers itself under its key.</summary>
         static CalvoniaButton Keyless(Component owner, string handler)
         {
@@ -296,25 +263,8 @@ namespace Scenes
             CalvoniaButton button = new GameObject(handler).AddComponent<CalvoniaButton>();
             button.transform.SetParent(owner.transform, false);
             button.autoRegister = false;
-            Wire(button, owner, handler);
+            button.onClick.AddListener(Bind<UnityAction>(owner, handler));
             return button;
-        }
-
-        /// <summary>Buttons named after and wired to handlers that the inspector wires but that are not DidPress....</summary>
-        static void Handlers(Component owner, params string[] methods)
-        {
-            foreach (string method in methods)
-            {
-                GameObject go = new GameObject(method);
-                go.transform.SetParent(owner.transform, false);
-                Wire(go.AddComponent<Button>(), owner, method);
-            }
-        }
-
-        /// <summary>Bound to the owner itself, so Instantiate rebinds it to the copy.</summary>
-        static void Wire(Button button, Component owner, string method)
-        {
-            button.onClick.AddListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), owner, owner.GetType().GetMethod(method, Type.EmptyTypes)));
         }
 
         static void Under(Component owner, string child, string parent)
