@@ -203,6 +203,11 @@ public class BootTests : GameTest
             string name = login ? "socialLoginConnected" : "socialLoginDisconnected";
             Assert.Contains(DDNA.Instance.RecordedEvents, e => e.Name == name);
             Assert.Contains(Log, l => l.StartsWith("[FB] LogAppEvent " + name));
+            // The login is kept across a relaunch until logout.
+            Relaunch();
+            Driver.Click("DidPressSettings");
+            Assert.Contains("text facebookButtonText: " + (login ? "Log out" : "Log in"), Driver.Screen());
+            Driver.Click("DidPressBack");
         }
     }
 
@@ -212,6 +217,12 @@ public class BootTests : GameTest
     public void J6_SaveMeetsADifferingCloudSave_UseCloudHardResetsOntoIt_KeepLocalStaysInGame(bool useCloud)
     {
         BootToMenu();
+        // Saved, then relaunched on the same folder: the unchanged cloud save meets no conflict.
+        Players.Save();
+        Player.Frames(30);
+        Relaunch();
+        Players.Save();
+        Assert.False(RunUntil(() => Object.FindObjectOfType<ConflictResolverFrame>() != null, 30));
         string key = "SaveData" + PlayFabSyncManager.Instance.saveDataSlot;
         PlayerData other = (PlayerData)DataManager.Instance.FromJson(DataManager.Instance.ToJson(Players.SaveData));
         other.PlayerInfo.Resources.Coins = 12345;

@@ -81,6 +81,13 @@ public abstract class GameTest : IDisposable
         Player.Frames(30);
     }
 
+    /// <summary>Quits (the whole engine reset) and boots again on the same data folder, as a relaunch.</summary>
+    protected void Relaunch()
+    {
+        Player.Reset();
+        Boot();
+    }
+
     /// <summary>Writes save slot 0 (JSON of PlayerData fields; the rest keep a new player's defaults) before a boot.</summary>
     protected void WriteSave(string json)
     {

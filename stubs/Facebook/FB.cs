@@ -1,7 +1,8 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): init, login with read permissions that
 // succeeds with a local user (answered on the next frame, as after the login dialog), logout, the
 // access token, Graph API queries for the user's name, picture and friends answered locally, and
-// app events and purchases written to the log.
+// app events and purchases written to the log. The login (access token) is kept in FacebookToken.json in
+// persistentDataPath across launches until logout, as the SDK keeps it on the device.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,10 +38,10 @@ namespace Facebook.Unity
     public class AccessToken
     {
         public static AccessToken CurrentAccessToken { get; internal set; }
-        public string TokenString { get; internal set; }
-        public string UserId { get; internal set; }
-        public DateTime ExpirationTime { get; internal set; }
-        public IEnumerable<string> Permissions { get; internal set; }
+        [JsonProperty] public string TokenString { get; internal set; }
+        [JsonProperty] public string UserId { get; internal set; }
+        [JsonProperty] public DateTime ExpirationTime { get; internal set; }
+        [JsonProperty] public IEnumerable<string> Permissions { get; internal set; }
     }
 
     public static class FB
@@ -78,9 +79,13 @@ namespace Facebook.Unity
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
 
+        static string TokenFile => System.IO.Path.Combine(Application.persistentDataPath, "FacebookToken.json");
+
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
             IsInitialized = true;
+            AccessToken kept = System.IO.File.Exists(TokenFile) ? JsonConvert.DeserializeObject<AccessToken>(System.IO.File.ReadAllText(TokenFile)) : null;
+            AccessToken.CurrentAccessToken = kept != null && kept.ExpirationTime > DateTime.UtcNow ? kept : null;
             _pending.Add(() => onInitComplete?.Invoke());
         }
 
@@ -103,6 +108,7 @@ namespace Facebook.Unity
                 {
                     AccessToken.CurrentAccessToken = new AccessToken { TokenString = "local-token-" + Guid.NewGuid().ToString("N"), UserId = LocalUserId, ExpirationTime = DateTime.UtcNow.AddDays(60), Permissions = permissions?.ToList() ?? new List<string>() };
                     result.AccessToken = AccessToken.CurrentAccessToken;
+                    System.IO.File.WriteAllText(TokenFile, JsonConvert.SerializeObject(result.AccessToken));
                     result.Set(new { access_token = result.AccessToken.TokenString, user_id = LocalUserId });
                 }
                 callback?.Invoke(result);
@@ -112,6 +118,7 @@ namespace Facebook.Unity
         public static void LogOut()
         {
             AccessToken.CurrentAccessToken = null;
+            System.IO.File.Delete(TokenFile);
         }
 
         /// <summary>
