@@ -2,6 +2,8 @@ using UnityEngine;
 using Characters;
 using Lanretor.Recycler;
 using Rowan.Powerups;
+using Lanretor.Events;
+using UniversalEvents;
 
 /// <summary>
 /// The player's boat. Once started it rows along its heading (0 = +z) under the force of its
@@ -202,6 +204,8 @@ public class DragBoat : Boat
                 break;
         }
         effect.duration = stuntPowerupDuration;
+        // The pooled icon a picked-up powerup shows; the coin shower, like its pickup, shows none.
+        effect.iconKey = effect is CoinExplosionEffect ? null : "powerup_icon";
         AddPowerup(effect);
     }
 
@@ -216,6 +220,7 @@ public class DragBoat : Boat
             deathBody.isKinematic = false;
             deathBody.useGravity = false;
             animator.SetTrigger("Die");
+            EventManager.Instance.TriggerEvent(new BumpEvent { type = BumpType.Major });
         }
     }
 
@@ -297,5 +302,6 @@ public class DragBoat : Boat
             }
         }
         animator.SetTrigger("Land");
+        EventManager.Instance.TriggerEvent(new BumpEvent { type = BumpType.Minor });
     }
 }

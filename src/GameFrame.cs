@@ -7,12 +7,15 @@ using Lanretor.Util;
 public class GameFrame : Frame
 {
     /// <summary>
-    /// Android back always tries to pause, with no focus check.
+    /// Android back tries to pause only while this frame has focus.
     /// </summary>
     public override void DidPressAndroidBack()
     {
-        base.DidPressAndroidBack();
-        DidPressPause();
+        if (isFocused)
+        {
+            base.DidPressAndroidBack();
+            DidPressPause();
+        }
     }
 
     public void DidPressPause()

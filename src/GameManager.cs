@@ -421,10 +421,11 @@ public class GameManager : SingletonBehaviour<GameManager>
         if (SingletonBehaviour<PlayerDataManager>.Instance.IsCoinMultiplierBought())
         {
             // When the coin multiplier is owned, only the saved amount is doubled. CurrentCoins,
-            // the value passed to SetTopCoins, stays undoubled.
+            // the value passed to SetTopCoins and to coinsToAdd (CoinFrame doubles it), stays
+            // undoubled.
             coinCollected *= 2;
         }
-        coinsToAdd = coinCollected;
+        coinsToAdd = CurrentCoins;
         SingletonBehaviour<PlayerDataManager>.Instance.AddCoins(coinCollected);
         RMAnalyticsHelper.OnRunEnded(coinCollected, GameDataManager.Instance.currentRunData);
         SingletonBehaviour<PlayerDataManager>.Instance.SetTopCoins(CurrentCoins);
@@ -660,11 +661,11 @@ public class GameManager : SingletonBehaviour<GameManager>
                 introAnimator.enabled = false;
                 cameraSmoother.enabled = true;
                 cameraSmoother.ResetSmoother();
+                GameDataManager.Instance.currentRunData.Reset();
                 RMAnalyticsHelper.OnAreaEntered(0);
                 RMAnalyticsHelper.OnSliceEntered(0);
                 boat.DidStart();
                 SingletonBehaviour<DailyQuestNotificationHandler>.Instance.StartDailyQuestTracking();
-                GameDataManager.Instance.currentRunData.Reset();
                 GameDataManager.Instance.currentRunData.startTime = RMAnalyticsHelper.SessionTime();
                 RMAnalyticsHelper.OnRunStarted();
                 // The tutorial analytics start is sent only while the first tutorial is active.

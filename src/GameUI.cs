@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using Lanretor.Events;
 
 /// <summary>
-/// The in-game HUD on the game frame: score and coins, the pause and action buttons, the resume
-/// countdown and the death flash.
+/// The in-game HUD on the game frame: score and coins, the new-best mark, the pause and action
+/// buttons, the resume countdown and the death flash.
 /// </summary>
 public class GameUI : MonoBehaviour
 {
@@ -21,6 +21,10 @@ public class GameUI : MonoBehaviour
     public Text scoreText;
     public Text coinsText;
     public Text countdownText;
+    /// <summary>
+    /// The new-best mark, shown while GameManager.DisplayNewBest is true.
+    /// </summary>
+    public Text newBestText;
     public Animator flashAnimator;
     public int countdownSeconds = 3;
 
@@ -51,6 +55,7 @@ public class GameUI : MonoBehaviour
             return;
         }
         scoreText.text = manager.CurrentScore.ToString("n0");
+        newBestText.gameObject.SetActive(manager.DisplayNewBest.Value);
         if (manager.InGame)
         {
             coinsText.text = manager.CurrentCoins.ToString("n0");

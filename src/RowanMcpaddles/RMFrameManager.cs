@@ -199,7 +199,8 @@ namespace RowanMcpaddles
         public void ShowTutorialFrame() { Show<TutorialPlayFrame>(); }
         public void ShowGameFrame() { Show<GameFrame>(); }
         public void ShowPauseFrame() { Show<PauseFrame>(); }
-        public void ShowPostGameFrame() { Show<PostGameFrame>(); }
+        /// <summary>The results with the coin HUD under them, which counts the run's coins up.</summary>
+        public void ShowPostGameFrame() { Show<CoinFrame>(); Show<PostGameFrame>(); }
         public void ShowSettings() { Show<SettingsFrame>(); }
         public void ShowCredits() { Show<CreditsFrame>(); }
         public void ShowMoreGames() { Show<MoreGamesFrame>(); }

@@ -221,6 +221,10 @@ namespace Tutorial
 
 		public void LoadTutorialData(TutorialData data)
 		{
+			if(currentData != null)
+			{
+				EndTutorial();
+			}
 			currentData = data;
 			hasTutorial = true;
 			// These listeners are added on every load and removed only in EndTutorial, so each
