@@ -270,5 +270,12 @@ public class BootTests : GameTest
         DeltaDNA.GameEvent run = DDNA.Instance.RecordedEvents.First(e => e.Name == "runStarted");
         Assert.Equal(false, run.Parameters["isTutorial"]);
         Assert.Equal("default", run.Parameters["skinID"]);
+        // The first slice and area last the seconds of the run so far, not of the session.
+        Assert.True(RunUntil(() => DDNA.Instance.RecordedEvents.Any(e => e.Name == "areaCompleted"), 900));
+        float runSeconds = Time.realtimeSinceStartup - System.Convert.ToInt32(run.Parameters["sessionTime"]) / 1000f;
+        foreach (string name in new[] { "sliceCompleted", "areaCompleted" })
+        {
+            Assert.InRange(System.Convert.ToInt32(DDNA.Instance.RecordedEvents.First(e => e.Name == name).Parameters["duration"]), runSeconds - 1, runSeconds);
+        }
     }
 }

@@ -375,6 +375,26 @@ public class MenuTests : GameTest
         Assert.Null(Frames.CurrentFrame);
         Assert.True(TutorialManager.Instance.hasTutorial);
         Assert.Equal("TUT_INITIAL", GameDataManager.Instance.currentTutorialActive);
+
+        // Dying before the tap prompt, then Home, Play, tap and dying again completes the tutorial once.
+        foreach (bool tap in new[] { false, true })
+        {
+            Player.Wait(3f);
+            if (tap)
+            {
+                Assert.True(RunUntil(() => Shown("tapButton"), 300));
+                Driver.Click("tapButton");
+            }
+            Driver.Drag(new Vector2(500, 900), new Vector2(650, 900), 5);
+            Assert.True(RunUntil(() => Top == "PostGameFrame", 900), Top);
+            Player.Wait(3f);
+            Driver.Click("DidPressHome");
+            Assert.True(RunUntil(() => Top == "TutorialPlayFrame" || Top == "MainMenuFrame", 900), Top);
+            Driver.Click("DidPressPlay");
+        }
+        Assert.Single(DeltaDNA.DDNA.Instance.RecordedEvents, e => e.Name == "tutorialCompleted");
+        Assert.True(Save.IsTutorialKeyAdded("TUT_INITIAL"));
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -446,6 +466,16 @@ public class MenuTests : GameTest
             Player.Wait(0.3f);
             Assert.True(Top == "MainMenuFrame", shown + " stayed on back: " + Top);
         }
+
+        // Back on the results goes home; the game frame under them does not pause.
+        Driver.Click("DidPressPlay");
+        Player.Wait(3f);
+        Driver.Drag(new Vector2(500, 900), new Vector2(650, 900), 5);
+        Assert.True(RunUntil(() => Top == "PostGameFrame", 900), Top);
+        Driver.Key(KeyCode.Escape);
+        Assert.NotEqual("PauseFrame", Top);
+        Assert.True(RunUntil(() => Top == "MainMenuFrame" && GameManager.Instance != null, 900), Top);
+        Assert.Equal(1f, Time.timeScale);
 
         Driver.Key(KeyCode.Escape);
         Assert.Equal("TwoButtonModalFrame", Top);

@@ -165,12 +165,14 @@ public class RunTests : GameTest
     {
         StartRun("{\"PlayerInfo\":{" + Done + "},\"PlayerStats\":{\"BestDistance\":20}}");
         Assert.False(Game.DisplayNewBest.Value);
+        Assert.DoesNotContain("text newBestText", Driver.Screen());
         Driver.Tap(new Vector2(500, 900));
         Driver.Tap(new Vector2(500, 900));
         Player.Frames(60);
         Assert.Equal(Boat.transform.position.z - 2f, Game.CurrentDistance, 3);
         Assert.Equal(Mathf.FloorToInt((Game.CurrentDistance + 50) * Boat.ScoreScale), Game.CurrentScore);
         Assert.True(Game.DisplayNewBest.Value);
+        Assert.Contains("text newBestText", Driver.Screen());
     }
 
     [Fact]
@@ -236,6 +238,29 @@ public class RunTests : GameTest
         Assert.Equal(0f, Boat.AdditionalSpeed);
         Assert.Equal(1f, collector.transform.localScale.x);
         Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
+    public void J13_StuntPowerup_StartsRunsAndStopsLikeAPickedUpOne_AndDragsStillSteer()
+    {
+        StartRun();
+        for (int i = 0; i < 8; i++)
+        {
+            Driver.Tap(new Vector2(500, 900));
+            Driver.Tap(new Vector2(500, 900));
+            Assert.True(RunUntil(() => Boat.isGrounded, 120));
+        }
+        SpeedBoostEffect boost = Boat.GetComponent<SpeedBoostEffect>();
+        Assert.NotNull(boost.icon);
+        Assert.Equal(100f, Boat.AdditionalSpeed);
+        Player.Wait(5.5f);
+        Assert.Empty(Boat.GetComponents<PowerupEffect>());
+        Assert.Equal(0f, Boat.AdditionalSpeed);
+        HundredPixelsPerCentimetre();
+        Driver.Drag(new Vector2(500, 900), new Vector2(600, 900), 5);
+        Player.Frames(20);
+        Assert.Equal(270f, Boat.transform.eulerAngles.y, 0);
         Assert.Empty(Errors);
     }
 
@@ -343,7 +368,11 @@ public class RunTests : GameTest
         Assert.Equal(100 + 2 * coins, Save.PlayerInfo.Resources.Coins);
         Assert.Equal(best, Save.PlayerStats.BestDistance);
         Assert.Equal(best / 100, PlayerDataManager.Instance.GetPigCoins());
+        // The coin HUD under the results counts from the coins before the run; it doubles the run's coins itself.
+        Player.Step();
+        Assert.Contains("text coinText: 100" + System.Environment.NewLine + "  text coinsToAddText: " + coins + System.Environment.NewLine, Driver.Screen());
         Player.Frames(30);
+        Assert.Contains("text coinText: " + (100 + 2 * coins) + System.Environment.NewLine, Driver.Screen());
         JObject server = JObject.Parse(File.ReadAllText(Path.Combine(dataPath, "PlayFabServer.json")));
         Assert.Contains(server.SelectTokens("$..['Bad Bad River']"), t => (int)t == best);
         string screen = Driver.Screen();
@@ -383,14 +412,14 @@ public class RunTests : GameTest
         Assert.InRange(wake.points[0].point.z, boat.z - 1, boat.z);
 
         SmoothCamera2D smoother = camera.GetComponent<SmoothCamera2D>();
-        EventManager.Instance.TriggerEvent(new BumpEvent { type = BumpType.Minor });
-        Player.Frames(3);
-        Assert.NotEqual(Vector3.zero, smoother.offset);
-
+        List<BumpEvent> bumps = Listen<BumpEvent>();
         Driver.Tap(new Vector2(500, 900));
         Assert.True(RunUntil(() => Boat.isGrounded, 60));
         Player.Frames(2);
+        Assert.NotEqual(Vector3.zero, smoother.offset);
         Assert.Contains(Object.FindObjectsOfType<Recyclable>(), r => r.name == "particle_water_giant_splash" && Mathf.Abs(r.transform.position.z - Boat.transform.position.z) < 1);
         Assert.Contains(Object.FindObjectsOfType<Recyclable>(), r => r.name == "particle_water_exit_splash");
+        SteerIntoBank();
+        Assert.Equal(new[] { BumpType.Minor, BumpType.Major }, bumps.Select(b => b.type));
     }
 }

@@ -122,6 +122,7 @@ namespace Scenes
             ui.pauseButton = pause != null ? pause.GetComponent<Button>() : null;
             Views.Fill(ui);
             ui.countdownText.gameObject.SetActive(false);
+            ui.newBestText.gameObject.SetActive(false);
         }
 
         static Transform Point(string name, Vector3 at)
