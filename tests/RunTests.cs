@@ -371,7 +371,10 @@ public class RunTests : GameTest
         // The coin HUD under the results counts from the coins before the run; it doubles the run's coins itself.
         Player.Step();
         Assert.Contains("text coinText: 100" + System.Environment.NewLine + "  text coinsToAddText: " + coins + System.Environment.NewLine, Driver.Screen());
-        Player.Frames(30);
+        Player.Wait(2f);
+        int counted = int.Parse(Object.FindObjectOfType<CoinFrame>().coinText.text);
+        Assert.InRange(counted, 101, 99 + 2 * coins);
+        Player.Wait(1f);
         Assert.Contains("text coinText: " + (100 + 2 * coins) + System.Environment.NewLine, Driver.Screen());
         JObject server = JObject.Parse(File.ReadAllText(Path.Combine(dataPath, "PlayFabServer.json")));
         Assert.Contains(server.SelectTokens("$..['Bad Bad River']"), t => (int)t == best);

@@ -97,11 +97,8 @@ public class ServiceTests : GameTest
         Assert.Empty(Players.SaveData.PromoDataList);
 
         PlayFabServer.Offline = false;
-        int synced = 0;
-        sync.Synced += s => synced++;
         Players.AddCoins(10, -1f);
-        Assert.True(RunUntil(() => synced > 0, 20));
-        Assert.True(sync.IsOnline());
+        Assert.True(RunUntil(() => sync.IsOnline(), 20));
         Assert.Empty(Errors);
     }
 }

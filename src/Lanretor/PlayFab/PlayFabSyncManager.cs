@@ -10,8 +10,8 @@ namespace Lanretor.PlayFab
 {
     /// <summary>
     /// Keeps the save of saveDataSlot on the device and as player data on the server. Initialized
-    /// comes once, after the first login attempt (online or not); Synced after each successful
-    /// sync. A cloud save changed elsewhere since this device's last sync that differs from the
+    /// comes once, after the first login attempt (online or not); Synced after a sync that took
+    /// the cloud's save, the one that changes what the device shows. A cloud save changed elsewhere since this device's last sync that differs from the
     /// local one goes to the Delegate's ResolveConflict; an account without a cloud save asks
     /// ResolveTransfer before uploading.
     /// </summary>
@@ -113,6 +113,7 @@ namespace Lanretor.PlayFab
                     {
                         DataManager.Instance.SetSaveData(saveDataSlot, cloud);
                         Remember(Stamp(cloud));
+                        Synced?.Invoke(this);
                         Finish(true);
                     }
                     else
@@ -149,10 +150,6 @@ namespace Lanretor.PlayFab
         {
             online = succeeded;
             syncing = false;
-            if (succeeded)
-            {
-                Synced?.Invoke(this);
-            }
             if (syncAgain)
             {
                 syncAgain = false;
