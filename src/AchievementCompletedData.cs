@@ -1,5 +1,5 @@
 /// <summary>
-/// No caller fills this event yet; it is sent without parameters.
+/// An achievement reaching its target (StatManager.Trigger); sent without parameters.
 /// </summary>
 public class AchievementCompletedData : AnalyticsData
 {

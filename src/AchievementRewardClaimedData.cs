@@ -1,5 +1,5 @@
 /// <summary>
-/// No caller fills this event yet; it is sent without parameters.
+/// An achievement's reward claimed (Achievement.ClaimReward); sent without parameters.
 /// </summary>
 public class AchievementRewardClaimedData : AnalyticsData
 {

@@ -121,13 +121,7 @@ public class DailyQuestFrame : ScalingFrame, IDailyQuestSource
 
     private IEnumerator refreshListCoroutine(bool willAnimate = true)
     {
-        // Destroy is deferred to the end of the frame. Without animation, the old items still
-        // exist while the new ones are added.
-        foreach (Transform child in container.transform)
-			Destroy(child.gameObject);
-
         int completedQuests = 0;
-        questItems = new List<DailyQuestItem>();
         // With animation, the items appear 0.1 s apart.
         float delaySeconds = 0.1f;
 
@@ -135,6 +129,12 @@ public class DailyQuestFrame : ScalingFrame, IDailyQuestSource
         {
             yield return new WaitForSeconds(delaySeconds);
         }
+        // Cleared just before the first item, so a list built meanwhile (DidFocus) is replaced.
+        // Destroy is deferred to the end of the frame. Without animation, the old items still
+        // exist while the new ones are added.
+        foreach (Transform child in container.transform)
+			Destroy(child.gameObject);
+        questItems = new List<DailyQuestItem>();
         if (CreateQuestItemFrame(1, SingletonBehaviour<Stats.StatManager>.Instance.DailyQuest1, willAnimate))
             completedQuests++;
         if (willAnimate)

@@ -27,6 +27,7 @@ public class GachaponFrame : ScalingFrame
     {
         SingletonBehaviour<PlayerDataManager>.Instance.ConsumeCoins((int)Balance.GACHAPON_COST);
         SingletonBehaviour<GachaManager>.Instance.RandomizeRarity(1);
+        RMAnalyticsHelper.OnGachaponPurchased(new GachaponPurchasedData());
         RMFrameManager.Instance.MinimizeCurrent(true);
         RMFrameManager.Instance.ShowGachaponOpenRewardFrame();
     }

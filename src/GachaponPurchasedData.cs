@@ -1,5 +1,5 @@
 /// <summary>
-/// No caller fills this event yet; it is sent without parameters.
+/// A capsule bought with coins (GachaponFrame); sent without parameters.
 /// </summary>
 public class GachaponPurchasedData : AnalyticsData
 {

@@ -1,5 +1,5 @@
 /// <summary>
-/// No caller fills this event yet; it is sent without parameters.
+/// A gift redeemed (RMGiftManager.RedeemGift); sent without parameters.
 /// </summary>
 public class GiftClaimedData : AnalyticsData
 {

@@ -218,8 +218,8 @@ public class InAppFrame : ScalingFrame, IInAppItemSource
         else
             promoButtonOfferEndsText.text = minutes + ":" + seconds;
 
-        // At zero the text is replaced and RefreshPromo is called on every frame while the button
-        // stays visible.
+        // At zero the text is replaced and RefreshPromo hides the button while it fetches the
+        // next live set.
         if (remainingTime == 0)
         {
             promoButtonOfferEndsText.text = "Promo Over";
@@ -227,8 +227,13 @@ public class InAppFrame : ScalingFrame, IInAppItemSource
         }
     }
 
+    /// <summary>
+    /// At the end of the shown set: moves on to the next live set as when the shop opens, or hides
+    /// the promo button when none is left.
+    /// </summary>
     public void RefreshPromo()
     {
+        ShowPromo();
     }
 
     /// <summary>

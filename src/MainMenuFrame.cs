@@ -38,9 +38,15 @@ public class MainMenuFrame : Frame
 	[SerializeField] private Sprite regularBottomSprite;
 	[SerializeField] private Sprite newItemBottomSprite;
 
+	/// <summary>
+	/// The menu stays enabled under the frames opened over it, so coming back to it recounts its
+	/// badges here (OnDisable first restores the regular look).
+	/// </summary>
 	public override void DidFocus ()
 	{
 		base.DidFocus ();
+		OnDisable ();
+		OnEnable ();
 	}
 
 	/// <summary>
@@ -178,8 +184,8 @@ public class MainMenuFrame : Frame
 	}
 
 	/// <summary>
-	/// Badges are recomputed every time the menu is shown, so they reflect progress made on other
-	/// screens.
+	/// Badges are recomputed every time the menu is shown and when it is focused again (DidFocus),
+	/// so they reflect progress made on other screens.
 	/// </summary>
 	public void OnEnable() {
 		CheckForNewItems();

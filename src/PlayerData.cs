@@ -4,8 +4,9 @@ using Characters;
 using Lanretor.PlayFab;
 
 /// <summary>
-/// The whole save of one player. A new player owns the "default" character and has a purchase
-/// entry and a Rivr profile for every character of GameDataManager's list.
+/// The whole save of one player. A new player owns the "default" character, whose Rivr feed
+/// holds its intro post, and has a purchase entry and a Rivr profile for every character of
+/// GameDataManager's list.
 /// </summary>
 [Serializable]
 public class PlayerData : PlayFabData
@@ -49,6 +50,12 @@ public class PlayerData : PlayFabData
                 LP = now
             });
             RivrDic[character.key] = new RivrData();
+            if (character.key == PlayerInfo.SelectedCharKey)
+            {
+                // The starting character's feed begins with its intro post, the post that
+                // RivrDataManager.GeneratorIntroPost makes (a save can be made before that manager loads).
+                LocalSettings.AddRivrPost(new RivrPost(now, string.Empty, "intropost", true), character.key);
+            }
         }
     }
 }

@@ -990,13 +990,18 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>, IPlayFab
 	}
 
 	/// <summary>
-	/// Granting a character also sets its last-play date to now.
+	/// Granting a character also sets its last-play date to now, and the first grant gives its feed
+	/// its intro post.
 	/// </summary>
 	public void SetCharacterPurchased(string key, bool isPurchased, UnlockMethod unlockMethod)
 	{
 		foreach (RMCharacterPurchaseInfo charPurchaseInfo in SaveData.CharInfoList) {
 			if (charPurchaseInfo.Id == key)
             {
+                if (isPurchased && !charPurchaseInfo.Ow)
+                {
+                    SaveData.LocalSettings.AddRivrPost(SingletonBehaviour<RivrDataManager>.Instance.GeneratorIntroPost(string.Empty), key);
+                }
                 charPurchaseInfo.Ow = isPurchased;
                 if (isPurchased)
                 {
@@ -1021,6 +1026,7 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>, IPlayFab
             {
                 if (!charPurchaseInfo.Ow)
                 {
+                    SaveData.LocalSettings.AddRivrPost(SingletonBehaviour<RivrDataManager>.Instance.GeneratorIntroPost(string.Empty), key);
                     charPurchaseInfo.Ow = isPurchased;
                     RMAnalyticsHelper.OnCharacterUnlocked(key, UnlockMethod.Gachapon);
                     Save();

@@ -602,6 +602,7 @@ public class PostGameFrame : ScalingFrame
 			string title = Localizer.GetText("sharing.postgame.title");
 			string message = Localizer.GetText("sharing.postgame.text");
 			NativeShare.Share (message, filepath, title, "image/png");
+			RMAnalyticsHelper.OnSocialMediaShared (new SocialMediaSharedData ());
 		}
 	}
 

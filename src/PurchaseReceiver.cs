@@ -276,6 +276,12 @@ public class PurchaseReceiver : SingletonBehaviour<PurchaseReceiver>
         // The promo must already be in the available promo dictionary, or the indexer throws
         // KeyNotFoundException.
         PlayFabPromoItem promoItem = PlayFabPromoManager.Instance.availablePromoItemsDict[data.productID];
+        // Recorded on its set, whose purchase limit counts it.
+        RMPromoManager.Instance.PurchasePromoItem(PlayFabPromoManager.Instance.GetLiveSetIDForProduct(data.productID), data.productID, System.DateTime.Now);
+        if (product != null)
+        {
+            RMAnalyticsHelper.OnPromoBundlePurchased(PlayerDataManager.Instance.GetSelectedCharacterKey(), null, GameDataManager.Instance.shopAccessLocation, false, product);
+        }
 
         foreach(PlayFabGameContent item in promoItem.contents)
         {

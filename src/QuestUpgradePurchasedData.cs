@@ -1,5 +1,5 @@
 /// <summary>
-/// No caller fills this event yet; it is sent without parameters.
+/// Daily quest slot 2 or 3 bought (StatManager); sent without parameters.
 /// </summary>
 public class QuestUpgradePurchasedData : AnalyticsData
 {

@@ -104,6 +104,7 @@ public class RMGiftManager : SingletonBehaviour<RMGiftManager>, IPlayFabGiftDele
 	        PlayerDataManager.Instance.SaveData.GiftDataList.Add(giftData);
         }
 		PlayerDataManager.Instance.Save ();
+		RMAnalyticsHelper.OnGiftClaimed(new GiftClaimedData());
 	}
 
 	/// <summary>

@@ -201,6 +201,7 @@ public class RivrProfileImageItem : RivrProfileItem
             var shareText = Localizer.GetText("sharing.screenshot.text");
 
             NativeShare.Share(shareText, _fullImagePath, shareTitle, "image/png");
+            RMAnalyticsHelper.OnSocialMediaShared(new SocialMediaSharedData());
         }
         
     }

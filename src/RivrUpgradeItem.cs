@@ -211,8 +211,8 @@ public class RivrUpgradeItem : MonoBehaviour
             buyButtonMaxed.gameObject.SetActive(true);
         }
 
-        title.text = Localizer.GetText(Localizer.GetUpgradesDescriptionKey(rankKey));
-        description.text = Localizer.GetText(Localizer.GetUpgradesTitleKey(rankKey));
+        title.text = Localizer.GetText(Localizer.GetUpgradesTitleKey(rankKey));
+        description.text = Localizer.GetText(Localizer.GetUpgradesDescriptionKey(rankKey));
 
         price.text = levelData.price.ToString();
     }
@@ -261,7 +261,7 @@ public class RivrUpgradeItem : MonoBehaviour
             {
                 characterID = RMAnalyticsHelper.ParseCharacterID(characterKey),
                 upgradeID = rivrUpgradeData.upgradeKey,
-                upgradeLevel = currentLevel + 1,
+                upgradeLevel = currentLevel,
                 coinsSpent = levelData.price,
                 coins = (int)SingletonBehaviour<PlayerDataManager>.Instance.GetCoins(),
                 discounted = false

@@ -1,5 +1,5 @@
 /// <summary>
-/// No caller fills this event yet; it is sent without parameters.
+/// A Rivr post or a result shared; sent without parameters.
 /// </summary>
 public class SocialMediaSharedData : AnalyticsData
 {

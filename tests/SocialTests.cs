@@ -41,6 +41,8 @@ public class SocialTests : GameTest
         StatManager.Instance.Trigger(quest.Trigger, quest.Target);
         Driver.Click("DidPressDailyQuest");
         Player.Frames(30);
+        // Built on focus and again by Start's staggered list: each slot is listed once.
+        Assert.Equal(3, Shown<DailyQuestFrame>().GetComponentsInChildren<DailyQuestItem>().Length);
         Driver.Click("claimButton");
         Assert.True(StatManager.Instance.DailyQuest1.RewardClaimed);
         Assert.Equal(600 + quest.Reward, Data.GetCoins());
@@ -52,7 +54,12 @@ public class SocialTests : GameTest
         Press(Shown<DailyQuestFrame>().GetComponentsInChildren<DailyQuestItem>()[1], "OnSlotUnlock");
         Assert.True(Data.IsSlot2Purchased());
         Assert.Equal(100 + quest.Reward, Data.GetCoins());
-        Assert.NotNull(StatManager.Instance.DailyQuest2);
+        string slot2 = StatManager.Instance.DailyQuest2.Key;
+        // A slot already bought is neither charged again nor given a new quest.
+        Data.AddCoins(500, -1f);
+        Assert.True(StatManager.Instance.CheckUnlockSlot2());
+        Assert.Equal(600 + quest.Reward, Data.GetCoins());
+        Assert.Equal(slot2, StatManager.Instance.DailyQuest2.Key);
         Assert.Empty(Errors);
     }
 
@@ -214,7 +221,9 @@ public class SocialTests : GameTest
         Profile();
         RivrProfileFrame profile = Shown<RivrProfileFrame>();
         Assert.Equal("default", profile.characterKey);
-        Assert.Single(profile.GetComponentsInChildren<RivrProfileItem>());
+        // The feed begins with the starting character's intro post: its name and the date.
+        Assert.Equal(2, profile.GetComponentsInChildren<RivrProfileItem>().Length);
+        Assert.Matches("Rowan.*" + DateTime.Today.ToString("yyyy-MM-dd"), Assert.Single(profile.GetComponentsInChildren<RivrProfileIntroItem>()).transform.Find("message").GetComponent<Text>().text);
         RivrProfileImageItem post = profile.GetComponentInChildren<RivrProfileImageItem>();
         Assert.Equal(3, post.commentList.Count);
         Assert.Equal(3, post.emoteList.Count);
@@ -230,6 +239,10 @@ public class SocialTests : GameTest
         Assert.StartsWith("23:59:", profile.boostText.text);
         Driver.Click("DidPressBoost");
         Assert.Contains("Come back later to boost again!", Driver.Screen());
+        // An unlocked character's feed gets its intro post once.
+        Data.SetCharacterPurchased("otter", true, UnlockMethod.SinglePurchase);
+        Data.SetCharacterPurchased("otter", true, UnlockMethod.SinglePurchase);
+        Assert.True(Assert.Single(Data.SaveData.LocalSettings.GetRivrPostListForKey("otter")).isIntro);
         Assert.Empty(Errors);
     }
 
@@ -264,9 +277,12 @@ public class SocialTests : GameTest
         Player.Frames(5);
         RivrUpgradeItem theme = Shown<RivrUpgradeFrame>().GetComponentsInChildren<RivrUpgradeItem>().First(i => i.buyButton.buttonKey == "thm");
         Assert.Equal("100", theme.price.text);
+        Assert.Equal("Themes 1", theme.title.text);
+        Assert.Equal("Unlock profile theme (level 1)", theme.description.text);
         Press(theme, "DidPressBuy");
         Assert.Equal(200, Data.GetCoins());
         Assert.Equal(1, Data.SaveData.RivrDic["default"].U.T);
+        Assert.Equal(1, Assert.Single(DeltaDNA.DDNA.Instance.RecordedEvents, e => e.Name == "rivrUpgradePurchased").Parameters["upgradeLevel"]);
         Player.Frames(60);
         Assert.Equal("250", theme.price.text);
         Assert.True(theme.buyButton.enabled);
@@ -432,6 +448,18 @@ public class SocialTests : GameTest
         // The set ends on 2030-01-01: hours, minutes and seconds left.
         Assert.Matches(@"^\d{2,}:\d{2}:\d{2}$", shop.promoButtonOfferEndsText.text);
         Assert.InRange(shop.TimeRemainingToCollect(), 1, (int)(new DateTime(2030, 1, 2) - DateTime.Now).TotalSeconds);
+        // A paid promo is recorded on its set (one purchase allowed); when the timer ends the shop
+        // moves on, and with nothing left on sale it hides the promo.
+        UnityEngine.Purchasing.StoreStandIn.SucceedNextPurchase("promo.bundle.1");
+        shop.promoButton.Press();
+        Player.Frames(5);
+        Assert.Equal(1, RMPromoManager.Instance.TimesPurchasedWithinTimePeriod("set-winter", DateTime.MinValue, DateTime.MaxValue));
+        Assert.Single(DeltaDNA.DDNA.Instance.RecordedEvents, e => e.Name == "promoBundlePurchased");
+        Driver.Click("DidPressOk");
+        Driver.Click("DidPressOk");
+        typeof(InAppFrame).GetField("expiryDate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(shop, DateTime.Now);
+        Player.Frames(5);
+        Assert.False(shop.promoButton.gameObject.activeSelf);
         Assert.Empty(Errors);
     }
 
@@ -454,6 +482,10 @@ public class SocialTests : GameTest
         Driver.Click("BackButtonPressed");
         Player.Frames(10);
         Assert.Equal(2, Shown<NewsFrame>().GetComponentsInChildren<NewsItem>().Count(i => i.CurrentEntry != null));
+        // Back on the menu, the badges are recounted: the news is read.
+        Driver.Click("DidPressBack");
+        Player.Frames(30);
+        Assert.False(Shown<MainMenuFrame>().transform.Find("newsNotifBadge").gameObject.activeSelf);
         Assert.Empty(Errors);
     }
 
@@ -487,10 +519,14 @@ public class SocialTests : GameTest
         Driver.Click("DidConfirm");
         Assert.Equal(500, Data.GetCoins());
         Assert.True(RMGiftManager.Instance.HasClaimedGift("gift-welcome"));
+        // The second gift's popup follows; its OK redeems it.
+        Assert.Contains("text title: Happy holidays!", Driver.Screen());
+        Driver.Click("DidConfirm");
+        Assert.Equal(750, Data.GetCoins());
         Driver.Click("ClaimGiftTest");
         Player.Frames(3);
         Assert.Null(Shown<ReceiveGiftFrame>());
-        Assert.Equal(500, Data.GetCoins());
+        Assert.Equal(750, Data.GetCoins());
         Assert.Empty(Errors);
     }
 }

@@ -81,6 +81,8 @@ public class StoreTests : GameTest
     public void J44_MenuPress_RecordsItsDeltaDNAAndFacebookEvents()
     {
         BootToMenu();
+        Players.AddCoins(2000, -1f);
+        Stats.StatManager.Instance.Trigger(Stats.StatTriggers.CollectCoin, 100);
         Driver.Click("DidPressAchievement");
 
         GameEvent e = Assert.Single(DDNA.Instance.RecordedEvents, ev => ev.Name == "uiInteraction");
@@ -89,6 +91,34 @@ public class StoreTests : GameTest
         Assert.Equal("MenuButton", e.Parameters["uiType"]);
         Assert.Equal("Tap", e.Parameters["uiAction"]);
         Assert.Single(Log, m => m.StartsWith("[FB] LogAppEvent uiInteraction {") && m.Contains("\"uiName\":\"Achievements\""));
+
+        // Actions that record their own event: an achievement done and claimed, a gift, a quest slot,
+        // a capsule and a shared Rivr post.
+        Player.Frames(30);
+        Driver.Click("claimButton");
+        Driver.Click("DidPressBack");
+        Player.Frames(20);
+        Driver.Click("ClaimGiftTest");
+        Player.Frames(3);
+        Driver.Click("DidConfirm");
+        Driver.Click("DidPressDailyQuest");
+        Player.Frames(30);
+        Driver.Click("OnSlotUnlock");
+        Driver.Click("DidPressBack");
+        Player.Frames(20);
+        Driver.Click("DidPressCharacterSelect");
+        Driver.Click("DidPressGachapon");
+        Driver.Click("DidPressBuy");
+        RivrDataManager.Instance.AddRivrPost("default", "shot1");
+        System.IO.File.WriteAllBytes(RivrDataManager.Instance.GetURLForIMGKey("shot1"), new Texture2D(4, 4).EncodeToPNG());
+        RowanMcpaddles.RMFrameManager.Instance.ShowRivrProfile("default");
+        Player.Frames(5);
+        Shown<RivrProfileImageItem>().transform.Find("DidPressShare").GetComponent<Button>().Press();
+        foreach (string name in new[] { "achievementCompleted", "achievementRewardClaimed", "giftClaimed", "questUpgradePurchased", "gachaponPurchased", "socialMediaShared" })
+        {
+            Assert.Contains(DDNA.Instance.RecordedEvents, ev => ev.Name == name);
+            Assert.Contains(Log, m => m.StartsWith("[FB] LogAppEvent " + name + " "));
+        }
         Assert.Empty(Errors);
     }
 

@@ -30,6 +30,9 @@ namespace RowanMcpaddles
 
         readonly List<Frame> frames = new List<Frame>();
 
+        /// <summary>Gift popups waiting for the shown one to close, oldest first (see ShowReceiveGift).</summary>
+        readonly List<KeyValuePair<PlayFabGift, Action>> pendingGifts = new List<KeyValuePair<PlayFabGift, Action>>();
+
         public event Action<Frame> ShowedFrame;
         public event Action<Frame> HidFrame;
 
@@ -91,11 +94,20 @@ namespace RowanMcpaddles
             return shown;
         }
 
-        /// <summary>Closes the given frame wherever it is on the stack; the new top frame gets DidFocus.</summary>
+        /// <summary>
+        /// Closes the given frame wherever it is on the stack; the new top frame gets DidFocus. A closed
+        /// gift popup opens the next waiting one.
+        /// </summary>
         public void Hide(Frame frame)
         {
             Remove(frame);
             FocusTop();
+            if (frame is ReceiveGiftFrame && pendingGifts.Count > 0)
+            {
+                Action next = pendingGifts[0].Value;
+                pendingGifts.RemoveAt(0);
+                next();
+            }
         }
 
         public void HideCurrent(bool instant = false)
@@ -105,6 +117,7 @@ namespace RowanMcpaddles
 
         public void HideAll(bool instant)
         {
+            pendingGifts.Clear();
             while (frames.Count > 0)
             {
                 Remove(CurrentFrame);
@@ -247,8 +260,21 @@ namespace RowanMcpaddles
             Show<TwoButtonModalFrame>().ShowModal(desc, okText, cancelText, callback);
         }
 
+        /// <summary>
+        /// One gift popup at a time: while one is shown, another gift waits and opens when it closes
+        /// (Hide), so each OK redeems its own gift. A gift already shown or waiting is not added again.
+        /// </summary>
         public void ShowReceiveGift(string title, string desc, string okText, PlayFabGift gift, ReceiveGiftFrame.Callback callback)
         {
+            ReceiveGiftFrame shown = (ReceiveGiftFrame)frames.Find(f => f is ReceiveGiftFrame);
+            if (shown != null)
+            {
+                if (shown.gift.giftID != gift.giftID && !pendingGifts.Exists(p => p.Key.giftID == gift.giftID))
+                {
+                    pendingGifts.Add(new KeyValuePair<PlayFabGift, Action>(gift, () => ShowReceiveGift(title, desc, okText, gift, callback)));
+                }
+                return;
+            }
             Show<ReceiveGiftFrame>().ShowModal(title, desc, okText, gift, callback);
         }
 

@@ -65,6 +65,7 @@ namespace Stats
             }
             SingletonBehaviour<PlayerDataManager>.Instance.SetAchievementClaim(Id, true);
             SingletonBehaviour<PlayerDataManager>.Instance.AddCoins(Reward);
+            RMAnalyticsHelper.OnAchievementRewardClaimed(new AchievementRewardClaimedData());
             return true;
         }
 

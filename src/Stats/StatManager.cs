@@ -74,7 +74,8 @@ namespace Stats
         }
 
         /// <summary>
-        /// Feeds a game event to the tallies and the active quests listening to it.
+        /// Feeds a game event to the tallies and the active quests listening to it; each achievement
+        /// that reaches its target on it is recorded as completed.
         /// </summary>
         public void Trigger(StatTriggers trigger, int value = 1)
         {
@@ -82,7 +83,15 @@ namespace Stats
             {
                 if (tally.Trigger == trigger)
                 {
+                    double before = tally.Progress;
                     tally.OnTrigger(value);
+                    foreach (Achievement achievement in Achievements.Values)
+                    {
+                        if (achievement.tally == tally && before < achievement.Target && achievement.IsDone())
+                        {
+                            RMAnalyticsHelper.OnAchievementCompleted(new AchievementCompletedData());
+                        }
+                    }
                 }
             }
             foreach (DailyQuest quest in new[] { DailyQuest1, DailyQuest2, DailyQuest3 })
@@ -112,8 +121,16 @@ namespace Stats
             }
         }
 
+        /// <summary>
+        /// Buys slot 2 with a new quest; true when the slot is open (a slot already bought is
+        /// neither charged nor given a new quest), false when the coins do not reach the price.
+        /// </summary>
         public bool CheckUnlockSlot2()
         {
+            if (Data.IsSlot2Purchased())
+            {
+                return true;
+            }
             if (Data.GetCoins() < SLOT2_PRICE)
             {
                 return false;
@@ -122,11 +139,17 @@ namespace Stats
             Data.SetSlot2Purchased(true);
             NewQuest(1);
             BindQuests();
+            RMAnalyticsHelper.OnQuestUpgradePurchased(new QuestUpgradePurchasedData());
             return true;
         }
 
+        /// <summary>As CheckUnlockSlot2, for slot 3.</summary>
         public bool CheckUnlockSlot3()
         {
+            if (Data.IsSlot3Purchased())
+            {
+                return true;
+            }
             if (Data.GetCoins() < SLOT3_PRICE)
             {
                 return false;
@@ -135,6 +158,7 @@ namespace Stats
             Data.SetSlot3Purchased(true);
             NewQuest(2);
             BindQuests();
+            RMAnalyticsHelper.OnQuestUpgradePurchased(new QuestUpgradePurchasedData());
             return true;
         }
 

@@ -21,6 +21,15 @@ namespace Lanretor.PlayFab
 
         public Dictionary<string, PlayFabPromoItem> availablePromoItemsDict = new Dictionary<string, PlayFabPromoItem>();
 
+        List<PlayFabPromoItemSet> _liveSets = new List<PlayFabPromoItemSet>();
+
+        /// <summary>The ID of the first set of the last fetch that has the product on sale, or null.</summary>
+        public string GetLiveSetIDForProduct(string productID)
+        {
+            PlayFabPromoItemSet set = _liveSets.Find(s => s.activeItems.Contains(productID));
+            return set == null ? null : set.setID;
+        }
+
         public void FetchPromoItems(Action<PlayFabPromoManager, DateTime, List<PlayFabPromoItemSet>> resultCallback, Action<PlayFabPromoManager, string> errorCallback)
         {
             PlayFabClientAPI.GetTime(new GetTimeRequest(), time =>
@@ -50,6 +59,7 @@ namespace Lanretor.PlayFab
                             }
                         }
                     }
+                    _liveSets = sets;
                     resultCallback(this, time.Time, sets);
                 }, error => errorCallback(this, error.GenerateErrorReport()));
             }, error => errorCallback(this, error.GenerateErrorReport()));
