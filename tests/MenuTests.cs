@@ -375,6 +375,16 @@ public class MenuTests : GameTest
         Assert.Null(Frames.CurrentFrame);
         Assert.True(TutorialManager.Instance.hasTutorial);
         Assert.Equal("TUT_INITIAL", GameDataManager.Instance.currentTutorialActive);
+
+        // Tap on, steer into the bank: the key is earned on the results, after the run counted as the tutorial.
+        Player.Wait(4f);
+        Driver.Click("tapButton");
+        Driver.Drag(new Vector2(500, 900), new Vector2(700, 900), 5);
+        Assert.True(RunUntil(() => !TutorialManager.Instance.hasTutorial, 900));
+        Assert.True(Save.IsTutorialKeyAdded("TUT_INITIAL"));
+        Assert.True(Convert.ToInt64(DeltaDNA.DDNA.Instance.RecordedEvents.Single(e => e.Name == "tutorialCompleted").Parameters["duration"]) > 0);
+        Assert.Equal(true, DeltaDNA.DDNA.Instance.RecordedEvents.Single(e => e.Name == "runEnded").Parameters["isTutorial"]);
+        Assert.Empty(Errors);
     }
 
     [Fact]
@@ -384,6 +394,8 @@ public class MenuTests : GameTest
         Material cutout = UnityEngine.Object.FindObjectOfType<TutorialCutout>().material;
         Assert.True(TutorialManager.Instance.hasTutorial);
         Assert.Equal(0.092f, cutout.GetFloat("_CircleCutoutRadius"));
+        Assert.Equal(0.5f, cutout.GetFloat("_CircleCenterX"));
+        Assert.Throws<InvalidOperationException>(() => Driver.Click("DidPressPlay"));
 
         Driver.Click("DidPressCharacterSelect");
         Player.Frames(2);
@@ -405,16 +417,17 @@ public class MenuTests : GameTest
         Driver.Click("DidPressRivr");
         Assert.True(TutorialManager.Instance.hasTutorial);
         Assert.Equal("MainMenuFrame", Top);
+        // Until the tutorial lets them, only the button it points at can be pressed.
+        Assert.Throws<InvalidOperationException>(() => Driver.Click("DidPressPlay"));
+        Assert.Throws<InvalidOperationException>(() => Driver.Click("DidPressCharacterSelect"));
         Driver.Click("DidPressRivr");
         Player.Frames(2);
         Assert.Equal("RivrFrame", Top);
 
+        Frames.CurrentFrame.GetComponentsInChildren<RivrItem>().First(i => i.key == "default").itemButton.Press();
+        Player.Frames(2);
+        Assert.False(TutorialManager.Instance.hasTutorial);
         Frames.HideToIdentifier("mainmenu");
-        System.Collections.Hashtable locks = new System.Collections.Hashtable { { "characterselect", false } };
-        EventManager.Instance.TriggerEvent(new TutorialActionEvent("ACTIVATE_BUTTONS", locks));
-        Assert.Throws<InvalidOperationException>(() => Driver.Click("DidPressCharacterSelect"));
-        locks["characterselect"] = true;
-        EventManager.Instance.TriggerEvent(new TutorialActionEvent("ACTIVATE_BUTTONS", locks));
         Driver.Click("DidPressCharacterSelect");
         Assert.Equal("CharacterSelectFrame", Top);
         Assert.Empty(Errors);

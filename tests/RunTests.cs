@@ -306,6 +306,7 @@ public class RunTests : GameTest
         Assert.True(Game.InGameUI.actionButton.gameObject.activeSelf == false);
 
         Driver.Click("DidPressPause");
+        Assert.Throws<System.InvalidOperationException>(() => Driver.Click("DidPressExitToHome"));
         Driver.Click("DidPressMainMenu");
         Driver.Click("DidPressExitToHome");
         Assert.True(RunUntil(() => Driver.Screen().Contains("(MainMenuFrame)") && GameManager.Instance != null && State() == "Idle", 900));
@@ -360,7 +361,9 @@ public class RunTests : GameTest
         Assert.True(RunUntil(() => State() == "Screenshot", 30));
         Assert.True(RunUntil(() => Time.timeScale == 0f, 60));
         Assert.Contains("(ScreenshotFrame)", Driver.Screen());
+        UnityEngine.UI.Button shutter = Object.FindObjectsOfType<UnityEngine.UI.Button>().Single(b => b.name == "DidPressTakePhoto");
         Driver.Click("DidPressTakePhoto");
+        Assert.False(shutter.interactable);
         Assert.True(RunUntil(() => State() == "Countdown", 30));
         Assert.Single(Directory.GetFiles(dataPath, Boat.boatKey + "_*.png"));
         Assert.Equal(1, GameDataManager.Instance.currentRunData.snapshotsTaken);
@@ -368,6 +371,20 @@ public class RunTests : GameTest
         Player.Frames(10);
         Assert.Equal(1f, Time.timeScale);
         Assert.NotEmpty(Save.RivrDic);
+
+        // The results' share image is cut between the score card's corners (800 x 600 pixels).
+        SteerIntoBank();
+        Assert.True(RunUntil(() => State() == "PostGame", 600));
+        Player.Frames(30);
+        string screen = Driver.Screen();
+        Assert.DoesNotContain("button DidPressBack", screen);
+        Assert.DoesNotContain("button DidPressEndTrial", screen);
+        Driver.Click("DidPressShare");
+        Player.Wait(1f);
+        Texture2D shared = new Texture2D(2, 2);
+        shared.LoadImage(File.ReadAllBytes(Assert.Single(Directory.GetFiles(dataPath, "postgame_score_*.png"))));
+        Assert.Equal(new Vector2(800, 600), new Vector2(shared.width, shared.height));
+        Assert.Contains(Log, l => l.StartsWith("[NativeShare]"));
     }
 
     [Fact]

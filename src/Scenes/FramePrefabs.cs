@@ -48,10 +48,13 @@ namespace Scenes
         /// <summary>The menu, shop and modal frames, and the canvas, coin burst spawner and tutorial cutout beside them.</summary>
         static void Complete(RMFrameManager manager)
         {
-            // The frames' canvas: the tutorial cutout turns button positions into screen points through its camera.
+            // The frames' canvas: the tutorial cutout and the score taker turn widget positions into screen points
+            // through its camera, an orthographic one at the widgets' origin, one unit a pixel from the screen centre.
             Camera uiCamera = new GameObject("UICamera").AddComponent<Camera>();
             uiCamera.transform.SetParent(manager.transform, false);
             uiCamera.enabled = false;
+            uiCamera.orthographic = true;
+            uiCamera.orthographicSize = Screen.height / 2f;
             manager.gameObject.AddComponent<Canvas>().worldCamera = uiCamera;
 
             CoinRewardBurst burst = Views.Prefab<CoinRewardBurst>("CoinRewardBurst");
@@ -65,12 +68,13 @@ namespace Scenes
             RarityList rarities = Data.Load<RarityList>("RarityList.json");
 
             MainMenuFrame menu = Prefab<MainMenuFrame>(manager);
-            Alias(menu, "playButton", "DidPressPlay");
             Keyed(menu, "DidPressCharacterSelect", "characterselect");
             Keyed(menu, "DidPressRivr", "rivr");
-            menu.gameObject.AddComponent<CalvoniaButtonGroup>();
+            Group(menu);
+            Alias(menu, "playButton", "DidPressPlay");
 
             CoinFrame coins = Prefab<CoinFrame>(manager);
+            Group(coins);
             coins.transform.Find("coinsToAddPanel").gameObject.AddComponent<Animator>();
 
             SettingsFrame settings = Prefab<SettingsFrame>(manager);
@@ -86,6 +90,8 @@ namespace Scenes
             Handlers(settings, "ToggleDropDown", "ResetData", "SaveData");
 
             PauseFrame pause = Prefab<PauseFrame>(manager);
+            Panel(pause, "m_confirmPanelAnimator", "DidPressExitToHome", "DidPressCancelExit");
+            Panel(pause, "endTrialConfirmation", "DidPressEndTrial", "DidPressKeepPlaying");
             Toggle(pause, "bgmToggle", "ToggleBGM");
             Toggle(pause, "sfxToggle", "ToggleSFX");
             Slider pauseSensitivity = pause.transform.Find("sensitivitySlider").GetComponent<Slider>();
@@ -102,6 +108,10 @@ namespace Scenes
             Part<CoinDoublerButtonFX>(shop, "coinDoublerFX").transform.Find("activeObject").gameObject.SetActive(false);
             Alias(shop, "coinMultiplierButton", "DidPressCoinMultiplier");
             Alias(shop, "promoButton", "DidPressBuyBundleButton");
+            foreach (string text in new[] { "promoButtonBannerTitle", "promoButtonXValueText", "promoButtonDescriptionText", "promoButtonImage", "promoButtonCostText", "promoButtonOfferEndsText" })
+            {
+                shop.transform.Find(text).SetParent(shop.promoButton.transform, false);
+            }
 
             PiggyBankFrame piggy = Prefab<PiggyBankFrame>(manager);
             piggy.inAppList = inApps;
@@ -111,11 +121,19 @@ namespace Scenes
             pig.Add("Break", 1.5f, (0.8f, "PlayPiggyPopParticles"), (1.4f, "DidFinishParticles"));
             piggy.animator.runtimeAnimatorController = pig;
 
+            // Frames whose back key closes them through the inherited DidPressBack show a Back button for it.
+            foreach (Frame frame in new Frame[] { Prefab<CharacterSelectFrame>(manager), Prefab<CharacterStatsFrame>(manager), Prefab<ConfirmRivrCollectFrame>(manager),
+                Prefab<GachaponFrame>(manager), Prefab<PurchaseFailedFrame>(manager), Prefab<RivrProfileFrame>(manager), Prefab<RivrUpgradeFrame>(manager), Prefab<TrialFrame>(manager) })
+            {
+                Handlers(frame, "DidPressBack");
+            }
+            Alias(Prefab<ScreenshotFrame>(manager), "shutterButton", "DidPressTakePhoto");
+
             CharacterSelectFrame select = Prefab<CharacterSelectFrame>(manager);
+            Keyed(select, "DidPressGachapon", "gachapon");
+            Group(select);
             Alias(select, "selectButton", "DidPressSelect");
             Alias(select, "buyButton", "DidPressBuy");
-            Keyed(select, "DidPressGachapon", "gachapon");
-            select.gameObject.AddComponent<CalvoniaButtonGroup>();
 
             CharacterStatsFrame stats = Prefab<CharacterStatsFrame>(manager);
             foreach (string row in new[] { "speedItem", "turnItem", "jumpItem", "scoreItem" })
@@ -126,8 +144,8 @@ namespace Scenes
 
             GachaponFrame gachapon = Prefab<GachaponFrame>(manager);
             Keyed(gachapon, "DidPressBuy", "buy");
+            Group(gachapon);
             Alias(gachapon, "buyButton", "DidPressBuy");
-            gachapon.gameObject.AddComponent<CalvoniaButtonGroup>();
 
             MainScene.Set(Prefab<GachaponOpenRewardFrame>(manager), "oddsList", Data.Load<RandomizedOddsList>("RandomizedOddsList.json"));
 
@@ -215,6 +233,30 @@ namespace Scenes
             CalvoniaButton button = go.AddComponent<CalvoniaButton>();
             button.buttonKey = key;
             button.onClick.AddListener(Bind<UnityAction>(owner, handler));
+        }
+
+        /// <summary>
+        /// A CalvoniaButtonGroup over the frame's handler buttons, each a CalvoniaButton (keyed by its handler unless
+        /// keyed before), so a tutorial step can lock them all and free the one it points at.
+        /// </summary>
+        static void Group(Frame frame)
+        {
+            foreach (Button button in frame.GetComponentsInChildren<Button>(true).Where(b => b.GetType() == typeof(Button) && b.transform.parent == frame.transform && b.name.StartsWith("DidPress")))
+            {
+                Keyed(frame, button.name, button.name);
+            }
+            frame.gameObject.AddComponent<CalvoniaButtonGroup>();
+        }
+
+        /// <summary>The handlers' buttons sit in the panel object (the field's child) that the frame's code shows and hides, hidden at first.</summary>
+        static void Panel(Component owner, string field, params string[] handlers)
+        {
+            Transform panel = owner.transform.Find(field);
+            foreach (string handler in handlers)
+            {
+                owner.transform.Find(handler).SetParent(panel, false);
+            }
+            panel.gameObject.SetActive(false);
         }
 
         /// <summary>The field (a Button or GameObject) is the handler's button itself, as in the prefab.</summary>

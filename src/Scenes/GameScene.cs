@@ -80,7 +80,9 @@ namespace Scenes
             controller.Add("AnimateFall", 1f, (1f, "DidFinishRespawn"));
             intro.runtimeAnimatorController = controller;
             TransformSetter setter = go.AddComponent<TransformSetter>();
-            setter.leftDirection = setter.rightDirection = new TransformSetter.FaceDirection { scale = Vector3.one };
+            // The intro starts from the left, or from the right for a character with an inverted intro start.
+            setter.leftDirection = new TransformSetter.FaceDirection { position = new Vector3(-1.5f, 0, 0), scale = Vector3.one };
+            setter.rightDirection = new TransformSetter.FaceDirection { position = new Vector3(1.5f, 0, 0), scale = Vector3.one };
             ChaserGameManager manager = go.AddComponent<ChaserGameManager>();
             manager.saver = go.AddComponent<ImageSaver>();
             manager.introAnimator = intro;

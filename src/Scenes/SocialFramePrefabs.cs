@@ -138,8 +138,12 @@ namespace Scenes
             frame.gameObject.AddComponent<Animator>();
             Row(frame, "_rivrButton", "DidPressRivrEarnings", "rivrEarningsButton").gameObject.AddComponent<RectTransform>();
             Row(frame, "_watchAdButton", "DidPressGetFreeCoins", "getCoinsButton");
-            Row(frame, "_replayButton", "DidPressRestart", null);
-            Row(frame, "_trialButton", "DidPressKeepPlaying", null);
+            // The trial row ("N runs left") takes the replay row's slot and restarts the run as it does.
+            CalvoniaButtonImage trial = UnityEngine.Object.Instantiate(Row(frame, "_replayButton", "DidPressRestart", null), frame.transform);
+            trial.name = "DidPressRestart";
+            Replace(frame, "_trialButton", trial);
+            Under(frame, "DidPressEndTrial", "endTrialPanel");
+            Under(frame, "DidPressKeepPlaying", "endTrialPanel");
             Alias(frame, "gachaButton", "DidPressGachapon");
             Alias(frame, "homeButton", "DidPressHome");
             Alias(frame, "shareButton", "DidPressShare");
@@ -149,7 +153,11 @@ namespace Scenes
             Part<MessageBubble>(frame, "_rivrBubble").gameObject.SetActive(false);
             Part<LoadingSpinner>(frame, "_spinner").gameObject.SetActive(false);
             frame.transform.Find("_loadingBG").gameObject.SetActive(false);
-            Part<ImageSaver>(Part<ScoreTaker>(frame, "_scoreTaker"), "_saver");
+            ScoreTaker scoreTaker = Part<ScoreTaker>(frame, "_scoreTaker");
+            Part<ImageSaver>(scoreTaker, "_saver");
+            // The score card the share image is cut from: 800 × 600 pixels around the screen centre.
+            scoreTaker.transform.Find("botLeftTransform").localPosition = new Vector3(-400, -300, 0);
+            scoreTaker.transform.Find("topRightTransform").localPosition = new Vector3(400, 300, 0);
         }
 
         /// <summary>A results row: the handler's button as a CalvoniaButtonImage with an outlined label.</summary>

@@ -10,7 +10,8 @@ namespace Scenes
     /// Builds the blank placeholder views that Unity's prefabs would hold: one child per empty serialized
     /// engine-widget field (Text, Image, Button, Toggle, Slider, GameObject, Transform, Animator,
     /// ParticleSystem ...), named after the field, and one Button per public parameterless DidPress...
-    /// handler, named after the handler and wired to it. Art stays blank.
+    /// handler a player can press (on a frame, the frame's own), named after the handler and wired to it.
+    /// Art stays blank.
     /// </summary>
     public static class Views
     {
@@ -74,7 +75,7 @@ namespace Scenes
                     }
                 }
             }
-            foreach (MethodInfo m in c.GetType().GetMethods().Where(m => m.Name.StartsWith("DidPress") && m.GetParameters().Length == 0))
+            foreach (MethodInfo m in c.GetType().GetMethods().Where(m => m.Name.StartsWith("DidPress") && m.GetParameters().Length == 0 && Pressable(c, m)))
             {
                 if (c.transform.Find(m.Name) == null)
                 {
@@ -83,6 +84,15 @@ namespace Scenes
                     button.onClick.AddListener((UnityEngine.Events.UnityAction)Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), c, m));
                 }
             }
+        }
+
+        /// <summary>
+        /// A frame's view gets buttons only for its own handlers (the scene code adds an inherited one where
+        /// the frame's code uses it as a way on); the hardware back reaches DidPressAndroidBack, no button.
+        /// </summary>
+        static bool Pressable(Component c, MethodInfo m)
+        {
+            return !(c is Lanretor.UI.Frame) || (m.DeclaringType == c.GetType() && m.Name != "DidPressAndroidBack");
         }
 
         static bool IsWidget(Type t)
