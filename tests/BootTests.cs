@@ -259,7 +259,7 @@ public class BootTests : GameTest
     [Fact]
     public void J44_Analytics_BootAndRunStart_RecordTheSameEventsThroughDeltaDNAAndFacebook()
     {
-        BootToMenu("TUT_INITIAL");
+        Boot();
         Driver.Click("DidPressPlay");
         Assert.True(RunUntil(() => GameManager.Instance.InGame, 300));
         foreach (string name in new[] { "tutorialStarted", "runStarted" })
@@ -268,7 +268,7 @@ public class BootTests : GameTest
             Assert.Single(Log, l => l == "[FB] LogAppEvent " + name + " " + Newtonsoft.Json.JsonConvert.SerializeObject(recorded.Parameters));
         }
         DeltaDNA.GameEvent run = DDNA.Instance.RecordedEvents.First(e => e.Name == "runStarted");
-        Assert.Equal(false, run.Parameters["isTutorial"]);
+        Assert.Equal(true, run.Parameters["isTutorial"]);
         Assert.Equal("default", run.Parameters["skinID"]);
     }
 }

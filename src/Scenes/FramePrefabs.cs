@@ -49,7 +49,7 @@ namespace Scenes
         static void Complete(RMFrameManager manager)
         {
             // The frames' canvas: the tutorial cutout and the score taker turn widget positions into screen points
-            // through its camera, an orthographic one at the widgets' origin, one unit a pixel from the screen centre.
+            // through its camera, an orthographic one on the widgets' origin (the screen centre), one unit a pixel.
             Camera uiCamera = new GameObject("UICamera").AddComponent<Camera>();
             uiCamera.transform.SetParent(manager.transform, false);
             uiCamera.enabled = false;
@@ -249,7 +249,7 @@ namespace Scenes
         }
 
         /// <summary>The handlers' buttons sit in the panel object (the field's child) that the frame's code shows and hides, hidden at first.</summary>
-        static void Panel(Component owner, string field, params string[] handlers)
+        internal static void Panel(Component owner, string field, params string[] handlers)
         {
             Transform panel = owner.transform.Find(field);
             foreach (string handler in handlers)

@@ -142,8 +142,7 @@ namespace Scenes
             CalvoniaButtonImage trial = UnityEngine.Object.Instantiate(Row(frame, "_replayButton", "DidPressRestart", null), frame.transform);
             trial.name = "DidPressRestart";
             Replace(frame, "_trialButton", trial);
-            Under(frame, "DidPressEndTrial", "endTrialPanel");
-            Under(frame, "DidPressKeepPlaying", "endTrialPanel");
+            Panel(frame, "endTrialPanel", "DidPressEndTrial", "DidPressKeepPlaying");
             Alias(frame, "gachaButton", "DidPressGachapon");
             Alias(frame, "homeButton", "DidPressHome");
             Alias(frame, "shareButton", "DidPressShare");
