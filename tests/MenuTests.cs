@@ -389,11 +389,17 @@ public class MenuTests : GameTest
             Assert.True(RunUntil(() => Top == "PostGameFrame", 900), Top);
             Player.Wait(3f);
             Driver.Click("DidPressHome");
-            Assert.True(RunUntil(() => Top == "TutorialPlayFrame" || Top == "MainMenuFrame", 900), Top);
-            Driver.Click("DidPressPlay");
+            Assert.True(RunUntil(() => Top == (tap ? "MainMenuFrame" : "TutorialPlayFrame"), 900), Top);
+            if (!tap)
+            {
+                Driver.Click("DidPressPlay");
+            }
         }
-        Assert.Single(DeltaDNA.DDNA.Instance.RecordedEvents, e => e.Name == "tutorialCompleted");
+        // The key is earned at the last step, after the run counted as the tutorial.
+        DeltaDNA.GameEvent completed = Assert.Single(DeltaDNA.DDNA.Instance.RecordedEvents, e => e.Name == "tutorialCompleted");
         Assert.True(Save.IsTutorialKeyAdded("TUT_INITIAL"));
+        Assert.True(Convert.ToInt64(completed.Parameters["duration"]) > 0);
+        Assert.Equal(true, DeltaDNA.DDNA.Instance.RecordedEvents.Last(e => e.Name == "runEnded").Parameters["isTutorial"]);
         Assert.Empty(Errors);
     }
 
@@ -404,6 +410,8 @@ public class MenuTests : GameTest
         Material cutout = UnityEngine.Object.FindObjectOfType<TutorialCutout>().material;
         Assert.True(TutorialManager.Instance.hasTutorial);
         Assert.Equal(0.092f, cutout.GetFloat("_CircleCutoutRadius"));
+        Assert.Equal(0.5f, cutout.GetFloat("_CircleCenterX"));
+        Assert.Throws<InvalidOperationException>(() => Driver.Click("DidPressPlay"));
 
         Driver.Click("DidPressCharacterSelect");
         Player.Frames(2);
@@ -425,16 +433,17 @@ public class MenuTests : GameTest
         Driver.Click("DidPressRivr");
         Assert.True(TutorialManager.Instance.hasTutorial);
         Assert.Equal("MainMenuFrame", Top);
+        // Until the tutorial lets them, only the button it points at can be pressed.
+        Assert.Throws<InvalidOperationException>(() => Driver.Click("DidPressPlay"));
+        Assert.Throws<InvalidOperationException>(() => Driver.Click("DidPressCharacterSelect"));
         Driver.Click("DidPressRivr");
         Player.Frames(2);
         Assert.Equal("RivrFrame", Top);
 
+        Frames.CurrentFrame.GetComponentsInChildren<RivrItem>().First(i => i.key == "default").itemButton.Press();
+        Player.Frames(2);
+        Assert.False(TutorialManager.Instance.hasTutorial);
         Frames.HideToIdentifier("mainmenu");
-        System.Collections.Hashtable locks = new System.Collections.Hashtable { { "characterselect", false } };
-        EventManager.Instance.TriggerEvent(new TutorialActionEvent("ACTIVATE_BUTTONS", locks));
-        Assert.Throws<InvalidOperationException>(() => Driver.Click("DidPressCharacterSelect"));
-        locks["characterselect"] = true;
-        EventManager.Instance.TriggerEvent(new TutorialActionEvent("ACTIVATE_BUTTONS", locks));
         Driver.Click("DidPressCharacterSelect");
         Assert.Equal("CharacterSelectFrame", Top);
         Assert.Empty(Errors);
