@@ -262,6 +262,8 @@ public class RunTests : GameTest
         Assert.Equal(ChaseState.Hidden, Chase.chaseState);
         Assert.True(RunUntil(() => Chase.chaseState == ChaseState.Approaching, 300));
         Assert.True(Chase.chaser.follow);
+        // Its segments splash as they leave the water and re-enter it.
+        Assert.True(RunUntil(() => Log.Count(l => l.StartsWith("[Particles] ForestWaterSplashEffect plays")) >= 2, 120));
         Assert.True(RunUntil(() => !Boat.isAlive, 400));
         Assert.Equal(FailureReason.Chaser, GameDataManager.Instance.currentRunData.currentFailureReason);
         Assert.Equal("Death", State());
@@ -392,5 +394,39 @@ public class RunTests : GameTest
         Player.Frames(2);
         Assert.Contains(Object.FindObjectsOfType<Recyclable>(), r => r.name == "particle_water_giant_splash" && Mathf.Abs(r.transform.position.z - Boat.transform.position.z) < 1);
         Assert.Contains(Object.FindObjectsOfType<Recyclable>(), r => r.name == "particle_water_exit_splash");
+
+        // Both paddles splash on the water surface as the rower rows.
+        Assert.Equal(2, Object.FindObjectsOfType<ParticleSystem>().Count(p => p.name == "PaddleSplashSmallEffect" && p.isPlaying && Mathf.Approximately(p.transform.position.y, 0.1f)));
+
+        // The banks carry trees on painted spots; they go back to the pool when their slice is recycled.
+        MapSlice slice = Object.FindObjectsOfType<MapSlice>().OrderBy(s => s.transform.position.z).First();
+        WeightedMaterialPlacer[] spots = slice.GetComponentsInChildren<WeightedMaterialPlacer>();
+        Assert.Equal(6, spots.Length);
+        Assert.All(spots, s => Assert.NotNull(s.meshRenderer.sharedMaterial));
+        GameObject tree = spots[0].GetComponent<RecyclablePlacer>().instance;
+        Assert.Same(spots[0].transform, tree.transform.parent);
+        Assert.True(RunUntil(() => slice == null, 900));
+        Assert.False(tree.activeSelf);
+        Assert.Same(ObjectRecycler.Instance.transform, tree.transform.parent);
+
+        // At death the first limb in the water makes one impact splash with its sound; bubbles and ripples
+        // follow the body on the surface and stop when it comes back up.
+        Common.Audio.AudioList sounds = ScriptableObject.CreateInstance<Common.Audio.AudioList>();
+        sounds.List = new List<Common.Audio.AudioData> { new Common.Audio.AudioData { id = Common.Audio.AudioId.WaterSplash, clip = new AudioClip() } };
+        Common.Audio.AudioManager.Instance.audioList = sounds;
+        Common.Audio.AudioManager.Instance.LoadLocalPromise();
+        SteerIntoBank();
+        ParticleSystem Playing(string name) => Object.FindObjectsOfType<ParticleSystem>().FirstOrDefault(p => p.name == name && p.isPlaying);
+        Assert.True(RunUntil(() => Playing("ForestWaterBubblesEffect") != null, 120));
+        ParticleSystem bubbles = Playing("ForestWaterBubblesEffect"), ripples = Playing("ForestWaterRipplesEffect");
+        Player.Frames(20);
+        Vector3 torso = Boat.rower.Find("Torso").position;
+        Assert.True(Vector3.Distance(new Vector3(torso.x, 0.1f, torso.z), bubbles.transform.position) < 0.01f);
+        Assert.Equal(bubbles.transform.position, ripples.transform.position);
+        Assert.Same(sounds.List[0].clip, Common.Audio.AudioManager.Instance.sfxSource.lastOneShot);
+        Assert.True(RunUntil(() => !bubbles.gameObject.activeSelf && !ripples.gameObject.activeSelf, 240));
+        Assert.False(bubbles.isPlaying || ripples.isPlaying);
+        Assert.Single(Log, l => l.StartsWith("[Particles] ForestWaterSplashEffect plays"));
+        Assert.Empty(Errors);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using Characters;
+using Lanretor.RowanMcPaddles;
 using UnityEngine;
 
 namespace Scenes
@@ -32,7 +33,8 @@ namespace Scenes
 
         /// <summary>
         /// The boat: kinematic Rigidbody (its death body), a box collider that meets obstacles, a coin and
-        /// powerup collector, splashers for the water, accessory points, tricks and two wakes.
+        /// powerup collector, splashers for the water, accessory points, tricks, two wakes, two paddles and
+        /// the rower's limbs.
         /// </summary>
         static GameObject Boat(string key)
         {
@@ -62,6 +64,9 @@ namespace Scenes
             boat.rower = Child(go, "rower", new Vector3(0, 0.5f, 0)).transform;
             boat.trick = trick;
             Views.Fill(boat);
+            AddPaddle(boat, "PaddleLeft", -0.7f, 0f);
+            AddPaddle(boat, "PaddleRight", 0.7f, 0.5f);
+            AddRagdoll(boat);
 
             GameObject collector = Child(go, "Collector", Vector3.zero);
             BoxCollider area = collector.AddComponent<BoxCollider>();
@@ -87,6 +92,46 @@ namespace Scenes
             return go;
         }
 
+        /// <summary>A paddle blade above the water that dips below its surface once a stroke while the boat rows.</summary>
+        static void AddPaddle(DragBoat boat, string name, float x, float phase)
+        {
+            GameObject go = Child(boat.gameObject, name, new Vector3(x, 0.3f, 0));
+            go.layer = MainScene.Paddle;
+            go.AddComponent<BoxCollider>().size = new Vector3(0.15f, 0.3f, 0.4f);
+            go.AddComponent<Paddle>();
+            Dip stroke = go.AddComponent<Dip>();
+            stroke.boat = boat;
+            stroke.depth = 0.35f;
+            stroke.phase = phase;
+        }
+
+        /// <summary>
+        /// The rower's limbs, all above the water while the rower sits in the boat; once the boat dies the body
+        /// falls in and comes back up.
+        /// </summary>
+        static void AddRagdoll(DragBoat boat)
+        {
+            Limb(boat.rower, "Torso", RagdollBodyRegion.Torso, new Vector3(0, 0.1f, 0), new Vector3(0.4f, 0.5f, 0.3f));
+            Limb(boat.rower, "Head", RagdollBodyRegion.Head, new Vector3(0, 0.5f, 0), Vector3.one * 0.25f);
+            Limb(boat.rower, "ArmLeft", RagdollBodyRegion.Arm, new Vector3(-0.3f, 0.2f, 0), new Vector3(0.15f, 0.4f, 0.15f));
+            Limb(boat.rower, "ArmRight", RagdollBodyRegion.Arm, new Vector3(0.3f, 0.2f, 0), new Vector3(0.15f, 0.4f, 0.15f));
+            Limb(boat.rower, "LegLeft", RagdollBodyRegion.Leg, new Vector3(-0.1f, -0.25f, 0.1f), new Vector3(0.15f, 0.3f, 0.15f));
+            Limb(boat.rower, "LegRight", RagdollBodyRegion.Leg, new Vector3(0.1f, -0.25f, 0.1f), new Vector3(0.15f, 0.3f, 0.15f));
+            Dip fall = boat.rower.gameObject.AddComponent<Dip>();
+            fall.boat = boat;
+            fall.whileDead = true;
+            fall.depth = 1f;
+            fall.period = 3f;
+        }
+
+        static void Limb(Transform rower, string name, RagdollBodyRegion region, Vector3 at, Vector3 size)
+        {
+            GameObject go = Child(rower.gameObject, name, at);
+            go.layer = MainScene.BodyParts;
+            go.AddComponent<BoxCollider>().size = size;
+            go.AddComponent<RagdollBodyPart>().SetRegion(region);
+        }
+
         static TrickData TrickData(string trigger)
         {
             return new TrickData { trickDuration = 0.3f, trickTriggerKey = trigger };
@@ -110,7 +155,7 @@ namespace Scenes
 
         /// <summary>
         /// The shark: its animator plays the show and attack clips whose events (SharkEvent) enable the
-        /// bite and play the sounds.
+        /// bite and play the sounds; its model's segments swim in and out of the water.
         /// </summary>
         public static Chaser Shark(Vector3 at)
         {
@@ -125,6 +170,18 @@ namespace Scenes
             chaser.animator = animator;
             chaser.model = Child(go, "Model", Vector3.zero);
             go.AddComponent<SharkEvent>().chaser = chaser;
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject segment = Child(chaser.model, "Segment" + i, new Vector3(0, 0.3f, -0.7f * i));
+                segment.layer = MainScene.BodyParts;
+                segment.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.4f, 0.6f);
+                segment.AddComponent<ChaserBodyPart>();
+                Dip swim = segment.AddComponent<Dip>();
+                swim.depth = 0.6f;
+                swim.period = 2f;
+                swim.phase = 0.2f * i;
+            }
             return chaser;
         }
 

@@ -55,6 +55,14 @@ namespace Scenes
             PositionCopierXYZ along = water.AddComponent<PositionCopierXYZ>();
             along.z = true;
             along.targetTransform = camera.transform;
+            // Its surface (top at the boat's waterline, y = 0) spawns the paddle, body and shark splashes.
+            GameObject surface = new GameObject("WaterSurface") { layer = MainScene.RiverEffects };
+            surface.transform.SetParent(water.transform, false);
+            surface.transform.localPosition = new Vector3(0, 0.15f, 0);
+            BoxCollider surfaceBox = surface.AddComponent<BoxCollider>();
+            surfaceBox.isTrigger = true;
+            surfaceBox.size = new Vector3(40, 1, 80);
+            surface.AddComponent<Lanretor.RowanMcPaddles.RiverEffectsEmitter>();
 
             ParticleSystem clouds = new GameObject("Clouds").AddComponent<ParticleSystem>();
             Follow(clouds.gameObject, camera.transform);

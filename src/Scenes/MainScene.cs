@@ -7,8 +7,11 @@ namespace Scenes
     /// <summary>The first scene: SystemRoot, GameDataManager, AudioManager and LoadingSceneRoot.</summary>
     public static class MainScene
     {
-        /// <summary>Physics layers the code names or sets (Paddle.cs: 26, RiverEffectsEmitter.cs: 25).</summary>
-        public const int Obstacles = 8, MovingObstacle = 9, RiverEffects = 25, Paddle = 26;
+        /// <summary>
+        /// Physics layers the code names or sets (Paddle.cs: 26, RiverEffectsEmitter.cs: 25), and the one of the
+        /// rower's limbs and the shark's segments.
+        /// </summary>
+        public const int Obstacles = 8, MovingObstacle = 9, RiverEffects = 25, Paddle = 26, BodyParts = 27;
 
         public static void Build()
         {
@@ -44,11 +47,13 @@ namespace Scenes
             LayerMask.SetLayerName(MovingObstacle, "MovingObstacle");
             LayerMask.SetLayerName(RiverEffects, "RiverEffects");
             LayerMask.SetLayerName(Paddle, "Paddle");
-            // Paddles meet only the river effects emitter, the emitter only paddles.
+            LayerMask.SetLayerName(BodyParts, "BodyParts");
+            // Paddles, limbs and shark segments meet only the river effects emitter, the emitter only them.
             for (int layer = 0; layer < 32; layer++)
             {
                 Physics.IgnoreLayerCollision(Paddle, layer, layer != RiverEffects);
-                Physics.IgnoreLayerCollision(RiverEffects, layer, layer != Paddle);
+                Physics.IgnoreLayerCollision(BodyParts, layer, layer != RiverEffects);
+                Physics.IgnoreLayerCollision(RiverEffects, layer, layer != Paddle && layer != BodyParts);
             }
         }
 

@@ -51,13 +51,30 @@ namespace Scenes
             Group("CoinMagnetPowerupEffects", 1);
 
             foreach (string key in new[] { "particle_coin_collect", "particle_coin_trail", "particle_trick_coinburst", "particle_trick_1", "particle_trick_2", "particle_trick_3",
-                "particle_water_giant_splash", "particle_water_ripples_idle", "particle_water_exit_splash", "ForestWaterSplashEffect", "ForestWaterBubblesEffect",
-                "ForestWaterRipplesEffect", "PaddleSplashSmallEffect", "commonselect", "rareselect", "epicselect", "legendaryselect" })
+                "particle_water_giant_splash", "particle_water_ripples_idle", "particle_water_exit_splash", "commonselect", "rareselect", "epicselect", "legendaryselect" })
             {
                 GameObject particle = Prefab(key);
                 particle.AddComponent<ParticleSystem>();
                 particle.AddComponent<TimedRecyclableParticle>().lifeTime = 1f;
             }
+            // The river effects emitter plays, moves and returns these itself.
+            foreach (string key in new[] { "ForestWaterSplashEffect", "ForestWaterBubblesEffect", "ForestWaterRipplesEffect", "PaddleSplashSmallEffect" })
+            {
+                Prefab(key).AddComponent<ParticleSystem>().main.duration = 1f;
+            }
+
+            // Bank trees: each slice's TreeSmartPlacer bakes "tree_spot" placements (a ground patch painted by
+            // WeightedMaterialPlacer) whose placer puts a pooled "tree" on them, returned when the slice recycles.
+            Prefab("tree");
+            GameObject spot = Prefab("tree_spot");
+            WeightedMaterialPlacer ground = spot.AddComponent<WeightedMaterialPlacer>();
+            ground.meshRenderer = spot.AddComponent<MeshRenderer>();
+            ground.materials = new List<WeightedMaterialPlacer.WeightedMaterial>
+            {
+                new WeightedMaterialPlacer.WeightedMaterial { item = new Material(Shader.Find("Standard")) { name = "grass" }, weight = 2 },
+                new WeightedMaterialPlacer.WeightedMaterial { item = new Material(Shader.Find("Standard")) { name = "mud" }, weight = 1 },
+            };
+            spot.AddComponent<RecyclablePlacer>().key = "tree";
             foreach (string key in new[] { "rivremote", "rivrcomment" })
             {
                 GameObject row = Prefab(key);

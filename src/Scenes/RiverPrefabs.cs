@@ -115,7 +115,29 @@ namespace Scenes
             slice.chaserPath = go.AddComponent<ChaserPath>();
             slice.chaserPath.points.Add(Point(go, 0));
             slice.chaserPath.points.Add(Point(go, slice.sliceLength));
+            BankPlacers(slice, halfWidth + 1.5f);
             return go;
+        }
+
+        /// <summary>
+        /// The bank placers as the editor leaves them in the prefab: holding the slice's length (MapSlice.OnValidate)
+        /// and refreshed once (while active, as in the editor), the trees baking pool "tree_spot" placements on
+        /// both banks every 8 units.
+        /// </summary>
+        static void BankPlacers(MapSlice slice, float bankX)
+        {
+            TreeSmartPlacer trees = new GameObject("BankTrees").AddComponent<TreeSmartPlacer>();
+            trees.treeKeys = new List<TreeSmartPlacer.TreeItem> { new TreeSmartPlacer.TreeItem { item = "tree_spot" } };
+            trees.xRange = new Vector2(-bankX, bankX);
+            trees.spacing = new Vector3(2 * bankX, 0, 8);
+            LengthSmartPlacer pieces = new GameObject("BankPieces").AddComponent<LengthSmartPlacer>();
+            pieces.placers = new List<LengthPlacer> { new LengthPlacer { prefabKey = "tree_spot", length = 4 } };
+            foreach (SmartPlacer placer in new SmartPlacer[] { trees, pieces })
+            {
+                placer.length = slice.sliceLength;
+                placer.UpdateLength();
+                placer.transform.SetParent(slice.transform, false);
+            }
         }
 
         static PowerupRecycler.PowerupPair Pair(int weight)

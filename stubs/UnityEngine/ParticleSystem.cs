@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's particle module: ParticleSystem keeps its play state and emits nothing.
+// Stand-in for UnityEngine's particle module: ParticleSystem keeps its play state and emits nothing; it
+// logs where it plays and where a playing one stops, so a run shows its effects.
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
@@ -23,6 +24,7 @@ namespace UnityEngine
 
         public void Play(bool withChildren)
         {
+            Debug.Log("[Particles] " + name + " plays at " + transform.position);
             isPlaying = true;
             if (withChildren)
             {
@@ -35,6 +37,10 @@ namespace UnityEngine
 
         public void Stop(bool withChildren)
         {
+            if (isPlaying)
+            {
+                Debug.Log("[Particles] " + name + " stops at " + transform.position);
+            }
             isPlaying = false;
             if (withChildren)
             {

@@ -91,8 +91,8 @@ namespace Lanretor.RowanMcPaddles
             _collider = GetComponent<BoxCollider>();
 
             _otherParts = new HashSet<RagdollBodyPart>();
-            // Gathers both child and parent parts so any limb's splash silences the others.
-            var childParts = GetComponentsInChildren<RagdollBodyPart>();
+            // Gathers every part under the same root, siblings too, so any limb's splash silences the others.
+            var childParts = transform.root.GetComponentsInChildren<RagdollBodyPart>();
             foreach (var part in childParts)
             {
                 if (part == this)
