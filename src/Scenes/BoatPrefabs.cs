@@ -155,7 +155,7 @@ namespace Scenes
 
         /// <summary>
         /// The shark: its animator plays the show and attack clips whose events (SharkEvent) enable the
-        /// bite and play the sounds; its model's segments swim in and out of the water.
+        /// bite and play the sounds; its model's segments swim in and out of the water while it follows the boat.
         /// </summary>
         public static Chaser Shark(Vector3 at)
         {
@@ -178,6 +178,7 @@ namespace Scenes
                 segment.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.4f, 0.6f);
                 segment.AddComponent<ChaserBodyPart>();
                 Dip swim = segment.AddComponent<Dip>();
+                swim.chaser = chaser;
                 swim.depth = 0.6f;
                 swim.period = 2f;
                 swim.phase = 0.2f * i;

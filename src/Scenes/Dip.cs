@@ -5,11 +5,13 @@ namespace Scenes
     /// <summary>
     /// Stands in for what the engine stand-in does not play: the rower's rowing clip (paddles), the ragdoll's
     /// fall (the rower's body) and the shark's swim (its segments). Moves this object down from where it
-    /// started by depth × (1 − cos 2π(t / period + phase)) / 2, so it dips once a period and comes back up;
-    /// with a boat only while it rows (alive and under way) or, with whileDead, once it is dead.
+    /// started by depth × (1 − cos 2π(t / period + phase)) / 2, so it dips once a period and comes back up:
+    /// with a chaser while it follows the boat; with a boat while it rows (alive and under way) or, with
+    /// whileDead, once it is dead.
     /// </summary>
     public class Dip : MonoBehaviour
     {
+        public Chaser chaser;
         public DragBoat boat;
         public bool whileDead;
         public float depth = 0.3f;
@@ -26,7 +28,7 @@ namespace Scenes
 
         void Update()
         {
-            if (boat != null && (whileDead ? boat.isAlive : !boat.isAlive || boat.speed <= 0f))
+            if (chaser != null ? !chaser.follow : whileDead ? boat.isAlive : !boat.isAlive || boat.speed <= 0f)
             {
                 return;
             }
