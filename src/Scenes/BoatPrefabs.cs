@@ -95,10 +95,7 @@ namespace Scenes
         /// <summary>A paddle blade above the water that dips below its surface once a stroke while the boat rows.</summary>
         static void AddPaddle(DragBoat boat, string name, float x, float phase)
         {
-            GameObject go = Child(boat.gameObject, name, new Vector3(x, 0.3f, 0));
-            go.layer = MainScene.Paddle;
-            go.AddComponent<BoxCollider>().size = new Vector3(0.15f, 0.3f, 0.4f);
-            go.AddComponent<Paddle>();
+            GameObject go = Body<Paddle>(boat.gameObject, name, new Vector3(x, 0.3f, 0), MainScene.Paddle, new Vector3(0.15f, 0.3f, 0.4f)).gameObject;
             Dip stroke = go.AddComponent<Dip>();
             stroke.boat = boat;
             stroke.depth = 0.35f;
@@ -126,10 +123,16 @@ namespace Scenes
 
         static void Limb(Transform rower, string name, RagdollBodyRegion region, Vector3 at, Vector3 size)
         {
-            GameObject go = Child(rower.gameObject, name, at);
-            go.layer = MainScene.BodyParts;
+            Body<RagdollBodyPart>(rower.gameObject, name, at, MainScene.BodyParts, size).SetRegion(region);
+        }
+
+        /// <summary>A child on the layer with a box collider of that size and the component that meets the water with it.</summary>
+        static T Body<T>(GameObject parent, string name, Vector3 at, int layer, Vector3 size) where T : Component
+        {
+            GameObject go = Child(parent, name, at);
+            go.layer = layer;
             go.AddComponent<BoxCollider>().size = size;
-            go.AddComponent<RagdollBodyPart>().SetRegion(region);
+            return go.AddComponent<T>();
         }
 
         static TrickData TrickData(string trigger)
@@ -173,10 +176,7 @@ namespace Scenes
             go.AddComponent<Rigidbody>().isKinematic = true;
             for (int i = 0; i < 3; i++)
             {
-                GameObject segment = Child(chaser.model, "Segment" + i, new Vector3(0, 0.3f, -0.7f * i));
-                segment.layer = MainScene.BodyParts;
-                segment.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.4f, 0.6f);
-                segment.AddComponent<ChaserBodyPart>();
+                GameObject segment = Body<ChaserBodyPart>(chaser.model, "Segment" + i, new Vector3(0, 0.3f, -0.7f * i), MainScene.BodyParts, new Vector3(0.5f, 0.4f, 0.6f)).gameObject;
                 Dip swim = segment.AddComponent<Dip>();
                 swim.chaser = chaser;
                 swim.depth = 0.6f;
