@@ -78,6 +78,7 @@ public class RMGiftManager : SingletonBehaviour<RMGiftManager>, IPlayFabGiftDele
 	/// are only logged.
 	/// </summary>
 	public void RedeemGift(PlayFabGift gift) {
+		GameManager.Instance.coinsBeforeGain = (int)PlayerDataManager.Instance.GetCoins();
 		foreach (PlayFabGameContent content in gift.contents) {
 			switch(content.type) {
 			case "coins":

@@ -348,6 +348,19 @@ public class MenuTests : GameTest
         Assert.Equal("bear", Save.GetTrialSkinItem().characterKey);
         Assert.Equal(Balance.TRIAL_COUNTER_ACCEPT, Save.SaveData.TrialInfo.GamesUntilTrial);
         Assert.Null(Frames.CurrentFrame);
+
+        // Home on a trial's results asks to end the trial over them; keeping on brings the results rows back.
+        Player.Wait(3f);
+        Driver.Drag(new Vector2(500, 900), new Vector2(650, 900), 5);
+        Assert.True(RunUntil(() => Top == "PostGameFrame", 900), Top);
+        Player.Wait(3f);
+        Driver.Click("DidPressHome");
+        string screen = Driver.Screen();
+        Assert.Contains("button DidPressEndTrial", screen);
+        Assert.DoesNotContain("button DidPressHome", screen);
+        Assert.DoesNotContain("button DidPressRestart", screen);
+        Driver.Click("DidPressKeepPlaying");
+        Assert.Contains("button DidPressHome", Driver.Screen());
         Assert.Empty(Errors);
     }
 
@@ -411,9 +424,22 @@ public class MenuTests : GameTest
         Assert.True(TutorialManager.Instance.hasTutorial);
         Assert.Equal(0.092f, cutout.GetFloat("_CircleCutoutRadius"));
         Assert.Equal(0.5f, cutout.GetFloat("_CircleCenterX"));
-        Assert.Throws<InvalidOperationException>(() => Driver.Click("DidPressPlay"));
 
+        // The tutorial locks nothing: a run can be played, and the gachapon left, before a capsule is bought.
+        Driver.Click("DidPressPlay");
+        Assert.True(RunUntil(() => GameManager.Instance.InGame, 300));
+        Player.Wait(3f);
+        Driver.Drag(new Vector2(500, 900), new Vector2(650, 900), 5);
+        Assert.True(RunUntil(() => Top == "PostGameFrame", 900), Top);
+        Player.Wait(3f);
+        Driver.Click("DidPressHome");
+        Assert.True(RunUntil(() => Top == "MainMenuFrame", 900), Top);
+        Assert.Equal("TUT_GACHA", GameDataManager.Instance.currentTutorialActive);
         Driver.Click("DidPressCharacterSelect");
+        Player.Frames(2);
+        Driver.Click("DidPressGachapon");
+        Player.Frames(2);
+        Driver.Click("DidPressBack");
         Player.Frames(2);
         Driver.Click("DidPressGachapon");
         Player.Frames(2);

@@ -128,14 +128,16 @@ public class SocialTests : GameTest
     [Fact]
     public void J29_Achievements_ClaimShowsNextInChain_StatsTab()
     {
-        Menu(0);
+        Menu(40);
         StatManager.Instance.Trigger(StatTriggers.CollectCoin, 150);
         Driver.Click("DidPressAchievement");
         Player.Frames(30);
         Assert.Contains("text progressText: 100/100", Driver.Screen());
         Driver.Click("claimButton");
-        Player.Frames(5);
-        Assert.Equal(50, Data.GetCoins());
+        Player.Wait(1.5f);
+        Assert.Equal(90, Data.GetCoins());
+        // The coin HUD counts up from the total before the reward.
+        Assert.Equal("90", Shown<CoinFrame>().coinText.text);
         Assert.True(StatManager.Instance.Achievements["coins_1"].RewardClaimed);
         Assert.Contains("text progressText: 150/1000", Driver.Screen());
         Assert.DoesNotContain("text progressText: 100/100", Driver.Screen());
@@ -512,21 +514,24 @@ public class SocialTests : GameTest
     [Fact]
     public void J39_Gift_ClaimedOnce()
     {
-        Menu(0);
+        Menu(40);
         Driver.Click("ClaimGiftTest");
         Player.Frames(3);
         Assert.Contains("text title: A gift for you!", Driver.Screen());
         Driver.Click("DidConfirm");
-        Assert.Equal(500, Data.GetCoins());
+        Assert.Equal(540, Data.GetCoins());
+        // The coin HUD counts up from the total before the gift.
+        Player.Wait(1.5f);
+        Assert.Equal("540", Shown<CoinFrame>().coinText.text);
         Assert.True(RMGiftManager.Instance.HasClaimedGift("gift-welcome"));
         // The second gift's popup follows; its OK redeems it.
         Assert.Contains("text title: Happy holidays!", Driver.Screen());
         Driver.Click("DidConfirm");
-        Assert.Equal(750, Data.GetCoins());
+        Assert.Equal(790, Data.GetCoins());
         Driver.Click("ClaimGiftTest");
         Player.Frames(3);
         Assert.Null(Shown<ReceiveGiftFrame>());
-        Assert.Equal(750, Data.GetCoins());
+        Assert.Equal(790, Data.GetCoins());
         Assert.Empty(Errors);
     }
 }

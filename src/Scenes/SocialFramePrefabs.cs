@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using EnhancedUI.EnhancedScroller;
 using Lanretor.UI;
 using Lanretor.UI.Effects;
@@ -146,8 +147,13 @@ namespace Scenes
             Alias(frame, "gachaButton", "DidPressGachapon");
             Alias(frame, "homeButton", "DidPressHome");
             Alias(frame, "shareButton", "DidPressShare");
-            frame.transform.Find("postGamePanel").gameObject.AddComponent<RectTransform>();
+            Transform panel = frame.transform.Find("postGamePanel").gameObject.AddComponent<RectTransform>();
             MainScene.Set(frame, "watchAdButton", frame.transform.Find("DidPressGetFreeCoins").gameObject.AddComponent<ButtonAnimator>());
+            // The results rows sit in the results panel, which the end-trial panel takes the place of.
+            foreach (Button row in frame.GetComponentsInChildren<Button>(true).Where(b => b.transform.parent == frame.transform))
+            {
+                row.transform.SetParent(panel, false);
+            }
             Part<MessageBubble>(frame, "_watchAdBubble").gameObject.SetActive(false);
             Part<MessageBubble>(frame, "_rivrBubble").gameObject.SetActive(false);
             Part<LoadingSpinner>(frame, "_spinner").gameObject.SetActive(false);

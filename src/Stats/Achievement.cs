@@ -64,6 +64,7 @@ namespace Stats
                 return false;
             }
             SingletonBehaviour<PlayerDataManager>.Instance.SetAchievementClaim(Id, true);
+            SingletonBehaviour<GameManager>.Instance.coinsBeforeGain = (int)SingletonBehaviour<PlayerDataManager>.Instance.GetCoins();
             SingletonBehaviour<PlayerDataManager>.Instance.AddCoins(Reward);
             RMAnalyticsHelper.OnAchievementRewardClaimed(new AchievementRewardClaimedData());
             return true;
