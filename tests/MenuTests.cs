@@ -29,6 +29,13 @@ public class MenuTests : GameTest
 
     static string Top => Frames.CurrentFrame?.GetType().Name;
 
+    /// <summary>Turns the boat into the bank and runs until the results show.</summary>
+    static void SteerIntoBankToResults()
+    {
+        Driver.Drag(new Vector2(500, 900), new Vector2(650, 900), 5);
+        Assert.True(RunUntil(() => Top == "PostGameFrame", 900), Top);
+    }
+
     static string Text(string name)
     {
         return UnityEngine.Object.FindObjectsOfType<Text>().Last(t => t.name == name).text;
@@ -351,8 +358,7 @@ public class MenuTests : GameTest
 
         // Home on a trial's results asks to end the trial over them; keeping on brings the results rows back.
         Player.Wait(3f);
-        Driver.Drag(new Vector2(500, 900), new Vector2(650, 900), 5);
-        Assert.True(RunUntil(() => Top == "PostGameFrame", 900), Top);
+        SteerIntoBankToResults();
         Player.Wait(3f);
         Driver.Click("DidPressHome");
         string screen = Driver.Screen();
@@ -398,8 +404,7 @@ public class MenuTests : GameTest
                 Assert.True(RunUntil(() => Shown("tapButton"), 300));
                 Driver.Click("tapButton");
             }
-            Driver.Drag(new Vector2(500, 900), new Vector2(650, 900), 5);
-            Assert.True(RunUntil(() => Top == "PostGameFrame", 900), Top);
+            SteerIntoBankToResults();
             Player.Wait(3f);
             Driver.Click("DidPressHome");
             Assert.True(RunUntil(() => Top == (tap ? "MainMenuFrame" : "TutorialPlayFrame"), 900), Top);
@@ -429,8 +434,7 @@ public class MenuTests : GameTest
         Driver.Click("DidPressPlay");
         Assert.True(RunUntil(() => GameManager.Instance.InGame, 300));
         Player.Wait(3f);
-        Driver.Drag(new Vector2(500, 900), new Vector2(650, 900), 5);
-        Assert.True(RunUntil(() => Top == "PostGameFrame", 900), Top);
+        SteerIntoBankToResults();
         Player.Wait(3f);
         Driver.Click("DidPressHome");
         Assert.True(RunUntil(() => Top == "MainMenuFrame", 900), Top);
@@ -505,8 +509,7 @@ public class MenuTests : GameTest
         // Back on the results goes home; the game frame under them does not pause.
         Driver.Click("DidPressPlay");
         Player.Wait(3f);
-        Driver.Drag(new Vector2(500, 900), new Vector2(650, 900), 5);
-        Assert.True(RunUntil(() => Top == "PostGameFrame", 900), Top);
+        SteerIntoBankToResults();
         Driver.Key(KeyCode.Escape);
         Assert.NotEqual("PauseFrame", Top);
         Assert.True(RunUntil(() => Top == "MainMenuFrame" && GameManager.Instance != null, 900), Top);
