@@ -74,8 +74,8 @@ public class RivrFrame : ScalingFrame, IRivrItemSelect
             double coinsToCollect = SingletonBehaviour<RivrDataManager>.Instance.GetCoinsToCollect();
             SingletonBehaviour<CoinBurstSpawner>.Instance.SpawnCoinBurst(collectButton.transform.position, coinsToCollect, -20);
             SingletonBehaviour<GameManager>.Instance.coinsBeforeGain = (int)SingletonBehaviour<PlayerDataManager>.Instance.GetCoins();
-			SingletonBehaviour<PlayerDataManager>.Instance.AddCoins(coinsToCollect, 0.85f);
 			RMAnalyticsHelper.OnRivrIncomeCollected((int)coinsToCollect, RivrIncomeCollectLocation.RivrSelection);
+			SingletonBehaviour<PlayerDataManager>.Instance.AddCoins(coinsToCollect, 0.85f);
 
             // Restarts the collect interval and records the collection before the notification
             // below reads the remaining time.

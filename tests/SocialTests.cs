@@ -164,6 +164,7 @@ public class SocialTests : GameTest
         Driver.Click("DidPressCollect");
         Player.Frames(5);
         Assert.Equal(110, Data.GetCoins());
+        Assert.Equal(110, Assert.Single(DeltaDNA.DDNA.Instance.RecordedEvents, e => e.Name == "rivrIncomeCollected").Parameters["coins"]);
         Assert.Equal(0, Data.SaveData.PlayerInfo.Resources.RivrCoins);
         Assert.InRange(RivrDataManager.Instance.TimeRemainingToCollect(), 898, 900);
         Assert.Contains(Log, l => l.StartsWith("[Notifications] in 89") && l.Contains("Rivr Earnings Ready!"));
