@@ -176,8 +176,8 @@ public class ChaserGameManager : GameManager {
 
         boat.transform.position = startPoint.position;
         boat.transform.up = Vector3.up;
-        // Each ReloadBoat already subscribes the handler, so this adds another subscription on the
-        // same boat.
+        // Each ReloadBoat already subscribes the handler; Boat.Died keeps a handler added twice
+        // only once.
         boat.Died += BoatDiedEventHandler;
         boat.Reload();
 

@@ -1151,7 +1151,7 @@ public class GameManager : SingletonBehaviour<GameManager>
                     if ( absoluteX > absoluteY ) {
                         boat.TurnBy( -rotationFromX );
                     } else {
-                        boat.TurnBy( -(rotationFromX + rotationFromY) );
+                        boat.TurnBy( -rotationFromY );
                     }
                 } else {
                     boat.TurnBy( -(rotationFromX + rotationFromY) );

@@ -75,8 +75,9 @@ public class RotateCamera3D : RoutineAction {
             }
         }
 
-        // Stops half a unit short of the hit so the camera stays outside the surface.
-        return min - 0.5f;
+        // Stops half a unit short of the hit so the camera stays outside the surface, and never
+        // passes the pivot.
+        return Mathf.Max(min - 0.5f, 0f);
 
     }
 

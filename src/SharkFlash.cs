@@ -45,6 +45,8 @@ public class SharkFlash : MonoBehaviour
 
         if (eventManager != null)
             eventManager.RemoveListener<ChaseEvent>(DidReceiveEvent);
+        // Disabling stops the pulse coroutine, so the next Start must be free to begin it again.
+        bIsPulsing = false;
     }
 
     void DidReceiveEvent(ChaseEvent chaseEvent)
@@ -56,6 +58,8 @@ public class SharkFlash : MonoBehaviour
             {
                 vignetteAlpha = 0.5f;
                 bIsPulsing = true;
+                // A fade still running from the last End would fight the pulse over the alpha.
+                StopCoroutine("LerpToZero");
                 // Started by name so the End branch can stop it by name.
                 StartCoroutine("PulseCoroutine");
             }

@@ -135,7 +135,9 @@ public class SmoothCamera2D : MonoBehaviour
 
         Vector3 offset = isUltrawide ? ultrawideOffset : regularOffset;
         defaultLook = new RotationLook(transform.rotation, 0.7f, offset, 0.05f, -1f);
-        defaultLook.UpdateLook(transform, _target, true);
+        if (_hasTarget) {
+            defaultLook.UpdateLook(transform, _target, true);
+        }
         currentLook = defaultLook;
     }
 

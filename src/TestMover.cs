@@ -112,7 +112,7 @@ public class TestMover : MonoBehaviour
             angles.y = Mathf.Clamp(angles.y, 0, halfTurnDegrees);
         }
 
-        angles.x = transform.rotation.x;
+        angles.x = transform.eulerAngles.x;
         q.eulerAngles = angles;
         boatDirection = q * Vector3.forward;
     }

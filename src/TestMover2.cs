@@ -54,7 +54,7 @@ public class TestMover2 : MonoBehaviour
         projectedDirection.Normalize();
         Debug.DrawLine(transform.position, transform.position + projectedDirection * 0.75f, Color.green);
 
-        Vector3 boatRight = Vector3.Cross(transform.up, Vector3.left);
+        Vector3 boatRight = Vector3.Cross(transform.up, transform.forward);
 
         Debug.DrawLine(transform.position, transform.position + boatRight * 0.75f, Color.blue);
 
@@ -74,7 +74,7 @@ public class TestMover2 : MonoBehaviour
             angles.y = Mathf.Clamp(angles.y, 0, _halfTurnDegrees);
         }
 
-        angles.x = transform.rotation.x;
+        angles.x = transform.eulerAngles.x;
         q.eulerAngles = angles;
 
         oldDirection =  q * Vector3.forward;
@@ -100,7 +100,7 @@ public class TestMover2 : MonoBehaviour
             angles.y = Mathf.Clamp(angles.y, 0, _halfTurnDegrees);
         }
 
-        angles.x = transform.rotation.x;
+        angles.x = transform.eulerAngles.x;
         q.eulerAngles = angles;
 
         oldDirection = q * Vector3.forward;

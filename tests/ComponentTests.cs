@@ -443,6 +443,14 @@ public class ComponentTests : GameTest
         Assert.Same(arm.transform, info.leftArm.transform);
         Assert.Equal("Head_end", info.head.transform.name);
         Assert.False(info.rightArm.HasAttachment());
+
+        // A limb given its boat in the inspector is freed when that boat dies.
+        Boat owner = Go("Hull").AddComponent<Boat>();
+        var limb = Go("Limb").AddComponent<Lanretor.RowanMcPaddles.RagdollBodyPart>();
+        Set(limb, "_boat", owner);
+        Player.Step();
+        owner.Die();
+        Assert.True(limb.IsFlailing);
     }
 
     [Fact]

@@ -41,6 +41,10 @@ public class InputTests : GameTest
         // 500 px (3.9 cm) straight up in 0.1 s.
         Driver.Drag(new Vector2(500, 500), new Vector2(500, 1000), 5);
         Assert.Equal(new[] { "tap", "swipe Up" }, recognized);
+
+        // A diagonal swipe is outside the default Cardinal directions.
+        Driver.Drag(new Vector2(500, 500), new Vector2(900, 900), 5);
+        Assert.Equal(new[] { "tap", "swipe Up" }, recognized);
     }
 
     [Theory]

@@ -425,7 +425,10 @@ public class RunTests : GameTest
     public void J19_CameraWakeAndSplashesFollowTheBoat_ABumpShakesTheCamera()
     {
         StartRun();
+        // A camera with no target starts without an error.
+        new GameObject("Loose").AddComponent<SmoothCamera2D>();
         Player.Frames(120);
+        Assert.Empty(Errors);
         Transform camera = Camera.main.transform;
         Vector3 boat = Boat.transform.position;
         Assert.InRange(camera.position.z, boat.z - 8, boat.z - 6);

@@ -139,6 +139,8 @@ namespace Rowan.Powerups {
             if (_effects.particles == null || _effects.particles.Length < 1)
             {
                 Debug.LogError("Found less than expected particles in the speed boost effect particle system.");
+                ObjectRecycler.Instance.Despawn(powerupEffect);
+                _effects = null;
                 return;
             }
 

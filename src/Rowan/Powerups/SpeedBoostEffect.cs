@@ -44,8 +44,10 @@ namespace Rowan.Powerups {
             // bits, burst, speed lines.
             if(_effects.particles == null || _effects.particles.Length < 4) {
                 Debug.LogError("Found less than expected particles in the speed boost effect particle system.");
-                // Returning here leaves _effects set but the particle fields null; StopEffect
-                // still runs the reparenting.
+                // The group goes back to the pool at once, and StopEffect takes its missing-effects
+                // path.
+                ObjectRecycler.Instance.Despawn(newEffects);
+                _effects = null;
                 return;
             }
 
