@@ -130,6 +130,8 @@ public class CornerMeshMaker : MonoBehaviour
         }
 
         verticesH.AddRange(verticesV);
+        // Cleared first, so fewer vertices than the old triangles reference are accepted.
+        mesh.Clear();
         mesh.vertices = verticesH.ToArray();
         mesh.subMeshCount = 1;
         List<int> totalTriangles = new List<int>();
@@ -161,7 +163,7 @@ public class CornerMeshMaker : MonoBehaviour
         for (int i = 1; i < points.Count; i++)
         {
             float scale1 = curve.Evaluate(i / (float)points.Count);
-            float scale0 = curve.Evaluate(i / (float)points.Count);
+            float scale0 = curve.Evaluate((i - 1) / (float)points.Count);
             totalTriDistance += Vector3.Distance((points[i] + (direction[i].point * height * scale1)), (points[i - 1] + (direction[i - 1].point * height * scale0)));
         }
         float prevU = 0;
@@ -179,7 +181,9 @@ public class CornerMeshMaker : MonoBehaviour
             //calculate your uvs per point
             if (i > 0)
             {
-                float triDistance = Vector3.Distance((points[i] + (direction[i].point * height)), (points[i - 1] + (direction[i - 1].point * height)));
+                float scale1 = curve.Evaluate(i / (float)points.Count);
+                float scale0 = curve.Evaluate((i - 1) / (float)points.Count);
+                float triDistance = Vector3.Distance((points[i] + (direction[i].point * height * scale1)), (points[i - 1] + (direction[i - 1].point * height * scale0)));
                 // Each segment adds its share of the total length to u. The divisor is at least 1
                 // so edges shorter than a unit aren't stretched, and the clamp keeps u at or below
                 // 1.

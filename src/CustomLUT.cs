@@ -74,12 +74,11 @@ public class CustomLUT : MonoBehaviour
         // through.
         if (material == null) CreateMaterial();
         // Reconverts only when the assigned texture differs from the one last converted.
-        if (LookupTexture1 != lutMaterial1.Texture) {
-            lutMaterial1.Convert(LookupTexture1);
+        // A slot that failed to convert has no table, so it sets no size.
+        if (LookupTexture1 != lutMaterial1.Texture && lutMaterial1.Convert(LookupTexture1)) {
             SetLUTSize(lutMaterial1.LUTWidth());
         }
-        if (LookupTexture2 != lutMaterial2.Texture) {
-            lutMaterial2.Convert(LookupTexture2);
+        if (LookupTexture2 != lutMaterial2.Texture && lutMaterial2.Convert(LookupTexture2)) {
             SetLUTSize(lutMaterial2.LUTWidth());
         }
     }
@@ -92,6 +91,11 @@ public class CustomLUT : MonoBehaviour
         this.lutSize = lutSize;
         lutScale = ((float)lutSize - 1.0f) / (1.0f * (float)lutSize);
         lutOffset = 1.0f / (2.0f * (float)lutSize);
+    }
+
+    void OnDisable() {
+        // The hidden material is not saved, so it is released here; Update builds it again.
+        if (material != null) DestroyImmediate(material);
     }
 
     void OnDestroy() {
@@ -155,6 +159,8 @@ public class LUTMaterial
         if (!SystemInfo.supports3DTextures) {
             return;
         }
+        // Forgets the converted texture, so CustomLUT.Update converts it again after OnEnable.
+        texture = null;
         
         if (converted3DLut != null) {
 			UnityEngine.Object.DestroyImmediate(converted3DLut);
@@ -248,6 +254,7 @@ public class LUTMaterial
             }
             catch (Exception ex) {
                 Debug.LogError("Unable to convert texture to LUT texture, make sure it is read/write. Error: " + ex);
+                return false;
             }
         }
 

@@ -13,7 +13,7 @@ public class PositionCopier : MonoBehaviour
 	{
 		if (target == null && tag.Length > 0)
 		{
-			target = GameObject.FindGameObjectWithTag(tag).transform;
+			target = GameObject.FindGameObjectWithTag(tag)?.transform;
 		}
 
 		if (target == null)

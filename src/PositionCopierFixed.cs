@@ -16,7 +16,7 @@ public class PositionCopierFixed : MonoBehaviour
     {
         if (target == null && tag.Length > 0)
         {
-            target = GameObject.FindGameObjectWithTag(tag).transform;
+            target = GameObject.FindGameObjectWithTag(tag)?.transform;
         }
     }
 

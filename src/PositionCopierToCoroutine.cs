@@ -18,7 +18,7 @@ public class PositionCopierToCoroutine : MonoBehaviour
 	{
 		if (target == null && copyTag.Length > 0)
 		{
-			target = GameObject.FindGameObjectWithTag(copyTag).transform;
+			target = GameObject.FindGameObjectWithTag(copyTag)?.transform;
 		}
 	}
 

@@ -148,12 +148,13 @@ public class SkinImportData
 
     public SkinImportData Copy()
     {
-        // productID, rarity and the import lists' items go through here; productID and rarity are
-        // not copied, so a copy keeps the defaults (empty ID, Common).
+        // The import lists' items are copied through their own Copy.
         SkinImportData copy = new SkinImportData();
 
         copy.isExpanded = isExpanded;
         copy.skinKey = skinKey;
+        copy.productID = productID;
+        copy.rarity = rarity;
 
         foreach (ObjectImportTarget o in objImports)
         {
@@ -194,12 +195,13 @@ public class ObjectImportTarget
 
     public ObjectImportTarget Copy()
     {
-        // Only location and name are copied; isExpanded, useIngame and useShop fall back to their
-        // defaults (false, true, true).
+        // isExpanded is not copied and falls back to false.
         ObjectImportTarget copy = new ObjectImportTarget()
         {
             accLocation = accLocation,
-            objectName = objectName
+            objectName = objectName,
+            useIngame = useIngame,
+            useShop = useShop
         };
 
         return copy;

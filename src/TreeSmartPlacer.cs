@@ -38,7 +38,8 @@ public class TreeSmartPlacer : SmartPlacer
         // Refreshing replaces all earlier placements instead of adding to them.
         this.ClearChildren();
 
-        if(treeKeys.Count > 0)
+        // A zero spacing would never advance the loops below, so it places nothing.
+        if(treeKeys.Count > 0 && spacing.x != 0 && spacing.z != 0)
         {
             // The row range always runs to the slice's end.
             this.zRange.y = length;
@@ -53,8 +54,8 @@ public class TreeSmartPlacer : SmartPlacer
                 randomizer.AddItem(treeItem);
             }
 
-            // Loop bounds are checked with the Contains extension; a spacing of zero or less never
-            // advances.
+            // Loop bounds are checked with the Contains extension; a negative spacing leaves the
+            // range after the first step.
             for(float rowZ = zRange.x, row = 0; rowZ.Contains(zRange.x, zRange.y); rowZ += spacing.z, row++)
             {
                 // Row 0 counts as even, so the "odd" offset is applied to rows 0, 2, 4 and so on.

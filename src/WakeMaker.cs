@@ -118,10 +118,10 @@ public class WakeMaker : MonoBehaviour
         foreach (var item in points)
         {
             Gizmos.color = Color.yellow;
-            Gizmos.DrawSphere(item.right, 0.05f);
+            Gizmos.DrawSphere(item.point - (item.right * waveWidth), 0.05f);
 
             Gizmos.color = Color.red;
-            Gizmos.DrawSphere(item.right, 0.05f);
+            Gizmos.DrawSphere(item.point + (item.right * waveWidth), 0.05f);
         }
     }
 }

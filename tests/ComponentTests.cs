@@ -151,6 +151,8 @@ public class ComponentTests : GameTest
         fixedCopier.target = Go("FixedTarget").transform;
         var lonelyFixed = Go("LonelyFixed").AddComponent<PositionCopierFixed>();
         lonelyFixed.tag = "";
+        var untagged = Go("Untagged").AddComponent<PositionCopier>();
+        untagged.tag = Go("UntaggedFixed").AddComponent<PositionCopierFixed>().tag = Go("UntaggedTo").AddComponent<PositionCopierToCoroutine>().copyTag = "Respawn";
         var xz = Go("XZ", new Vector3(9, 9, 9)).AddComponent<PositionCopierXYZ>();
         xz.x = xz.z = true;
         xz.targetTransform = source.transform;
@@ -164,6 +166,9 @@ public class ComponentTests : GameTest
         Assert.False(lonely.gameObject.activeSelf);
         Near(new Vector3(7, 7, 7), fixedCopier.target.position);
         Assert.True(lonelyFixed.gameObject.activeSelf);
+        // No object carries the tag: the copiers find no target, without an exception.
+        Assert.False(untagged.gameObject.activeSelf);
+        Assert.Empty(Errors);
         Near(new Vector3(1, 9, 3), xz.transform.position);
         Near(new Vector3(0, 2, 0), fixedY.transform.position);
 
@@ -286,6 +291,11 @@ public class ComponentTests : GameTest
         Near(new Vector3(10, 1.5f, 2), placer.transform.GetChild(3).position);
         Near(new Vector3(12.5f, 1.5f, 4), placer.transform.GetChild(8).position);
         Assert.Same(bark, first.GetComponent<MeshRenderer>().sharedMaterial);
+
+        // A zero spacing (the default) places nothing instead of looping forever.
+        placer.spacing = Vector3.zero;
+        Assert.True(System.Threading.Tasks.Task.Run(placer.UpdateLength).Wait(2000));
+        Assert.Equal(0, placer.transform.childCount);
     }
 
     [Fact]
@@ -341,6 +351,12 @@ public class ComponentTests : GameTest
         Player.Step();
         Assert.Equal(16, maker.mesh.vertices.Length);
         Near(new Vector3(0, 1, 4), maker.mesh.vertices[15]);
+
+        // Extrusions 0, 0.625, 2, 3.375 along x: u follows the extruded edge's lengths 1.18, 1.70, 1.70.
+        maker.horizontalCurve = AnimationCurve.EaseInOut(0, 0, 1, 4);
+        Player.Step();
+        Assert.Equal(1.18f / 4.58f, maker.mesh.uv[2].x, 2);
+        Assert.Equal(1f, maker.mesh.uv[6].x, 4);
     }
 
     [Fact]

@@ -107,6 +107,15 @@ namespace UnityEngine
             set { m_Triangles = (int[])value.Clone(); }
         }
 
+        /// <summary>Drops the vertices, triangles and their data, as Unity does before a smaller rebuild.</summary>
+        public void Clear()
+        {
+            m_Vertices = new Vector3[0];
+            m_Triangles = new int[0];
+            uv = new Vector2[0];
+            normals = new Vector3[0];
+        }
+
         internal Mesh Copy()
         {
             return new Mesh
