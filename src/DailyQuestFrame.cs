@@ -65,8 +65,8 @@ public class DailyQuestFrame : ScalingFrame, IDailyQuestSource
     }
 
     /// <summary>
-    /// Returns true when the slot counts as complete: its reward is claimed or it is still locked.
-    /// Slots 2 and 3 stay locked at 500 and 1000 until purchased.
+    /// Returns true when the slot counts as complete: its reward is claimed, it holds no quest, or it
+    /// is still locked. Slots 2 and 3 stay locked at 500 and 1000 until purchased.
     /// </summary>
     private bool CreateQuestItemFrame(int questNumber, Stats.DailyQuest quest, bool willAnimate = true)
     {
@@ -98,7 +98,7 @@ public class DailyQuestFrame : ScalingFrame, IDailyQuestSource
         }
 
 
-        return quest.RewardClaimed;
+        return quest == null || quest.RewardClaimed;
     }
 
     private void BaseBack()

@@ -324,8 +324,8 @@ public class InAppFrame : ScalingFrame, IInAppItemSource
                     {
                         if (promoData.SetID.Equals(promoSet.setID))
                         {
-                            promoData.LastShownDate = new DateTime().ToString();
-                            promoData.LastShownItemIndex = index;
+                            promoData.LastShownDate = DateTime.UtcNow.ToString();
+                            promoData.LastShownItemIndex = promoSet.activeItems.IndexOf(item);
                         }
                     }
 

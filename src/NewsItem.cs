@@ -38,7 +38,8 @@ public class NewsItem : ListScrollableItem<PlayFabNewsEntry> {
 			return Localizer.GetFormattedText ("common.duration.ago.days", ((int)difference.TotalDays).ToString ());
 		}
 
-		int monthDiff = MonthDifference(firstDate, secondDate);
+		// At least 1, since 28 to 30 days can fall within one calendar month.
+		int monthDiff = Mathf.Max(1, MonthDifference(firstDate, secondDate));
 		return Localizer.GetFormattedText ("common.duration.ago.months", monthDiff.ToString ());
 	}
 
@@ -83,7 +84,7 @@ public class NewsItem : ListScrollableItem<PlayFabNewsEntry> {
 		// Dates that fail to parse leave the duration text unchanged.
 		if (duration != null && System.DateTime.TryParse(entry.date, out localDate)) {
 			if (_dateReference == NewsDateReference.DaysAgo) {
-				duration.text = GetDateDifferenceLocalized (System.DateTime.UtcNow, localDate);
+				duration.text = GetDateDifferenceLocalized (System.DateTime.UtcNow, localDate.ToUniversalTime ());
 			} else if (_dateReference == NewsDateReference.ActualDate) {
 				duration.text = localDate.ToString ("MMM-dd-yyyy");
 			}

@@ -257,7 +257,7 @@ public class PostGameFrame : ScalingFrame
 		const int RIVR_TIMER_MINUTES_TILL_BUTTON_SHOWS = 59;
 
 		bool isValid = SingletonBehaviour<RivrDataManager>.Instance.GetCoinsToCollect () > 0 && 
-		              (int)SingletonBehaviour<RivrDataManager>.Instance.TimeRemainingToCollect () <= RIVR_TIMER_MINUTES_TILL_BUTTON_SHOWS &&  
+		              (int)SingletonBehaviour<RivrDataManager>.Instance.TimeRemainingToCollect () <= RIVR_TIMER_MINUTES_TILL_BUTTON_SHOWS * 60 &&  
 		               SingletonBehaviour<TutorialManager>.Instance.IsTutorialFinished ();
 
 		rivrEarningsButton.gameObject.SetActive (isValid);
@@ -730,7 +730,11 @@ public class PostGameFrame : ScalingFrame
 
 	public void SetVideoButtonActivity(bool isActive)
 	{
-		DisableWatchAds ();
+		if (isActive) {
+			EnableWatchAds ();
+		} else {
+			DisableWatchAds ();
+		}
 	}
 
 	/// <summary>

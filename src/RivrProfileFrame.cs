@@ -268,7 +268,7 @@ public class RivrProfileFrame : ScalingFrame
     public void DidPressRivrUpgrade()
     {
         // Upgrades can't be opened in PostScreenshot mode; the modal's text key is the one for
-        // boost gameplay.
+        // upgrade gameplay.
         if (!SingletonBehaviour<GameManager>.Instance.PostScreenshot)
         {
             RMFrameManager.Instance.ShowRivrUpgrade(characterKey);
@@ -279,7 +279,7 @@ public class RivrProfileFrame : ScalingFrame
         }
         else
         {
-            RMFrameManager.Instance.ShowBasicModal(Localizer.GetText("prompts.boostgameplay"), "Ok");
+            RMFrameManager.Instance.ShowBasicModal(Localizer.GetText("prompts.upgradegameplay"), "Ok");
         }
     }
 
@@ -295,8 +295,7 @@ public class RivrProfileFrame : ScalingFrame
             }
             else
             {
-                // The text key here is the upgrade one, mirroring the upgrade handler.
-                RMFrameManager.Instance.ShowBasicModal(Localizer.GetText("prompts.upgradegameplay"), "Ok");
+                RMFrameManager.Instance.ShowBasicModal(Localizer.GetText("prompts.boostgameplay"), "Ok");
             }
         }
         else

@@ -33,6 +33,8 @@ public class RivrProfileImageItem : RivrProfileItem
     [SerializeField]
     private CalvoniaItem botLeft;
     private string _fullImagePath;
+    // The photo's sprite, made with its texture for this item alone in LoadImage.
+    private Sprite _photoSprite;
 
     RivrPost rivrPost;
     
@@ -55,7 +57,8 @@ public class RivrProfileImageItem : RivrProfileItem
             if (www != null)
             {
                 _shareButton.gameObject.SetActive(true);
-                SetImage(Sprite.Create(www, new Rect(0, 0, www.width, www.height), new Vector2()));
+                _photoSprite = Sprite.Create(www, new Rect(0, 0, www.width, www.height), new Vector2());
+                SetImage(_photoSprite);
             }
             else
             {
@@ -111,6 +114,15 @@ public class RivrProfileImageItem : RivrProfileItem
         {
             _shareButton.buttonKey = "rivr_image_" + index + "_share";
             _shareButton.RegisterButton();
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (_photoSprite != null)
+        {
+            Destroy(_photoSprite.texture);
+            Destroy(_photoSprite);
         }
     }
 

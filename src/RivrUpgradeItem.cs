@@ -267,7 +267,7 @@ public class RivrUpgradeItem : MonoBehaviour
                 discounted = false
             });
         }
-        else
+        else if (levelData.price > SingletonBehaviour<PlayerDataManager>.Instance.GetCoins())
         {
             RMFrameManager.Instance.ShowBasicModal(Localizer.GetText("prompts.notenoughcoins"), Localizer.GetText("prompts.navigate.shop"), "inapp", "");
         }

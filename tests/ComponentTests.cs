@@ -590,6 +590,22 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
+    public void CalvoniaItemAndScrollRect_ADisabledDuplicateKeepsTheFirstRegistered()
+    {
+        GameObject first = Go("First"), copy = Go("Copy");
+        first.SetActive(false);
+        copy.SetActive(false);
+        CalvoniaItem item = first.AddComponent<CalvoniaItem>();
+        CalvoniaScrollRect scroll = first.AddComponent<CalvoniaScrollRect>();
+        item.itemKey = copy.AddComponent<CalvoniaItem>().itemKey = scroll.scrollKey = copy.AddComponent<CalvoniaScrollRect>().scrollKey = "shop";
+        first.SetActive(true);
+        copy.SetActive(true);
+        copy.SetActive(false);
+        Assert.Same(item, CalvoniaItem.ItemForKey("shop"));
+        Assert.Same(scroll, CalvoniaScrollRect.ScrollForKey("shop"));
+    }
+
+    [Fact]
     public void AnimatedToggle_AppliesAValueSetBeforeStart()
     {
         GameObject go = Go("Music");

@@ -439,6 +439,8 @@ public class MenuTests : GameTest
         Driver.Click("DidPressHome");
         Assert.True(RunUntil(() => Top == "MainMenuFrame", 900), Top);
         Assert.Equal("TUT_GACHA", GameDataManager.Instance.currentTutorialActive);
+        // The reload after the run goes on with the running tutorial rather than starting it again.
+        Assert.Single(DeltaDNA.DDNA.Instance.RecordedEvents, e => e.Name == "tutorialStarted");
         Driver.Click("DidPressCharacterSelect");
         Player.Frames(2);
         Driver.Click("DidPressGachapon");

@@ -79,6 +79,20 @@ public class SocialTests : GameTest
     }
 
     [Fact]
+    public void J28_SlotWithoutAQuest_ListsEverySlotAndOffersANewQuest()
+    {
+        Menu(0);
+        // A saved quest the quest data no longer holds leaves slot 1 empty.
+        Data.SaveData.PlayerInfo.DQ1.Key = "dq_gone";
+        StatManager.Instance.Reset();
+        Driver.Click("DidPressDailyQuest");
+        Player.Frames(30);
+        Assert.Equal(3, Shown<DailyQuestFrame>().GetComponentsInChildren<DailyQuestItem>().Length);
+        Assert.NotNull(Shown<WatchAdQuestFrame>());
+        Assert.Empty(Errors);
+    }
+
+    [Fact]
     public void J28_WatchAdForNewQuest_ReplacesTheClaimedQuest()
     {
         Menu(0);
@@ -451,6 +465,10 @@ public class SocialTests : GameTest
         // The set ends on 2030-01-01: hours, minutes and seconds left.
         Assert.Matches(@"^\d{2,}:\d{2}:\d{2}$", shop.promoButtonOfferEndsText.text);
         Assert.InRange(shop.TimeRemainingToCollect(), 1, (int)(new DateTime(2030, 1, 2) - DateTime.Now).TotalSeconds);
+        // The saved set records when it was shown and the index of the item shown.
+        RMPromoSetData shown = Assert.Single(Data.SaveData.PromoDataList);
+        Assert.InRange(DateTime.Parse(shown.LastShownDate), DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow);
+        Assert.Equal(0, shown.LastShownItemIndex);
         // A paid promo is recorded on its set (one purchase allowed); when the timer ends the shop
         // moves on, and with nothing left on sale it hides the promo.
         UnityEngine.Purchasing.StoreStandIn.SucceedNextPurchase("promo.bundle.1");
@@ -485,6 +503,21 @@ public class SocialTests : GameTest
         Driver.Click("BackButtonPressed");
         Player.Frames(10);
         Assert.Equal(2, Shown<NewsFrame>().GetComponentsInChildren<NewsItem>().Count(i => i.CurrentEntry != null));
+        // West of UTC, an article posted two hours ago reads two hours ago.
+        string zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "America/Los_Angeles");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            NewsItem item = Shown<NewsFrame>().GetComponentsInChildren<NewsItem>().First(i => i.CurrentEntry != null);
+            item.SetData(new Lanretor.PlayFab.PlayFabNewsEntry { date = DateTime.UtcNow.AddHours(-2).ToString("o") });
+            Assert.Equal("2 hours ago", item.duration.text);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
         // Back on the menu, the badges are recounted: the news is read.
         Driver.Click("DidPressBack");
         Player.Frames(30);
