@@ -116,7 +116,11 @@ public class DailyQuestItem : MonoBehaviour
     public void SetUIValues()
     {
 		if (assignedQuest == null)
+		{
+			// A slot without a quest has nothing to claim.
+			claimButton.SetActive(false);
 			return;
+		}
 
         questName.text = Localizer.GetText(assignedQuest.Category);
         questDescription.text = Localizer.GetFormattedText(assignedQuest.Description, assignedQuest.Target.ToString());

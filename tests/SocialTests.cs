@@ -89,6 +89,7 @@ public class SocialTests : GameTest
         Player.Frames(30);
         Assert.Equal(3, Shown<DailyQuestFrame>().GetComponentsInChildren<DailyQuestItem>().Length);
         Assert.NotNull(Shown<WatchAdQuestFrame>());
+        Assert.DoesNotContain("button claimButton", Driver.Screen());
         Assert.Empty(Errors);
     }
 
