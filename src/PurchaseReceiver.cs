@@ -267,8 +267,19 @@ public class PurchaseReceiver : SingletonBehaviour<PurchaseReceiver>
             });
         }
 
-        // Assumes the piggy bank frame is in the scene; with none present this throws.
-        GameObject.FindObjectOfType<PiggyBankFrame>().AnimatePurchase();
+        // The open piggy bank frame's break animation pays the coins out; with none open, as for a
+        // purchase delivered at startup, they are paid out here.
+        PiggyBankFrame piggyBankFrame = GameObject.FindObjectOfType<PiggyBankFrame>();
+        if (piggyBankFrame != null)
+        {
+            piggyBankFrame.AnimatePurchase();
+        }
+        else
+        {
+            GameManager.Instance.coinsBeforeGain = (int)PlayerDataManager.Instance.GetCoins();
+            PlayerDataManager.Instance.AddCoins(PlayerDataManager.Instance.GetPigCoins(), 0.85f);
+            PlayerDataManager.Instance.ConsumePigCoins();
+        }
     }
 
     void PurchasePromoBundle(InAppData data, Product product)

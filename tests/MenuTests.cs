@@ -250,6 +250,15 @@ public class MenuTests : GameTest
         Player.Frames(2);
         Assert.Equal("GachaponOpenRewardFrame", Top);
         Assert.Equal(1250, Save.GetCoins());
+
+        // A piggy bank purchase delivered with no piggy bank frame open still pays the pig out.
+        Save.AddPigCoins(100);
+        double total = Save.GetCoins() + Save.GetPigCoins();
+        StoreStandIn.SucceedNextPurchase("piggy_bank");
+        PurchaseManager.Instance.Purchase("piggy_bank");
+        Player.Frames(2);
+        Assert.Equal(total, Save.GetCoins());
+        Assert.Equal(0, Save.GetPigCoins());
         Assert.Empty(Errors);
     }
 
