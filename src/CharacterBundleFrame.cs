@@ -42,26 +42,26 @@ public class CharacterBundleFrame : ScalingFrame
     public void LoadCharacter(CharacterSkinItem left, CharacterSkinItem right)
     {
         characterKey = left.characterKey;
-        GameObject objA = InstanceOf(left);
-        CharacterBundleFrameItem leftFrame = objA.GetComponent<CharacterBundleFrameItem>();
+        GameObject leftObject = InstanceOf(left);
+        CharacterBundleFrameItem leftFrame = leftObject.GetComponent<CharacterBundleFrameItem>();
         productIDLeft = characterList.GetProductIDForCharacterSkin(left);
-        Lanretor.UI.CharacterInAppData ppInData = characterList.GetCharacterInappData(left);
-        objA.transform.SetParent(spawnRoot);
-        objA.transform.localScale = Vector3.one;
-        objA.transform.localPosition = Vector3.one;
-        objA.GetComponent<Lanretor.UI.CalvoniaButton>().onClick.AddListener(LeftClick);
-        leftFrame.SetValue(Localizer.GetText(Localizer.GetCharacterTitleKey(ppInData.characterSkin.characterKey + "." + ppInData.characterSkin.skinKey)), "Buy now", SingletonBehaviour<Lanretor.Monetization.PurchaseManager>.Instance.GetPriceForProductId(productIDLeft));
-        leftFrame.SetImage(ppInData.image);
+        Lanretor.UI.CharacterInAppData inAppData = characterList.GetCharacterInappData(left);
+        leftObject.transform.SetParent(spawnRoot);
+        leftObject.transform.localScale = Vector3.one;
+        leftObject.transform.localPosition = Vector3.one;
+        leftObject.GetComponent<Lanretor.UI.CalvoniaButton>().onClick.AddListener(LeftClick);
+        leftFrame.SetValue(Localizer.GetText(Localizer.GetCharacterTitleKey(inAppData.characterSkin.characterKey + "." + inAppData.characterSkin.skinKey)), "Buy now", SingletonBehaviour<Lanretor.Monetization.PurchaseManager>.Instance.GetPriceForProductId(productIDLeft));
+        leftFrame.SetImage(inAppData.image);
 
-        GameObject objB = InstanceOf(right);
-        CharacterBundleFrameItem rightFrame = objB.GetComponent<CharacterBundleFrameItem>();
+        GameObject rightObject = InstanceOf(right);
+        CharacterBundleFrameItem rightFrame = rightObject.GetComponent<CharacterBundleFrameItem>();
         productIDRight = characterList.GetProductIDForCharacterSkin(right);
-        ppInData = characterList.GetCharacterInappData(right);
-        objB.transform.SetParent(spawnRoot);
-        objB.transform.localScale = Vector3.one;
-        objB.transform.localPosition = Vector3.one;
-        objB.GetComponent<Lanretor.UI.CalvoniaButton>().onClick.AddListener(RightClick);
-        Lanretor.UI.CharacterBundleData cbd = characterList.GetCharacterBundleData(right);
+        inAppData = characterList.GetCharacterInappData(right);
+        rightObject.transform.SetParent(spawnRoot);
+        rightObject.transform.localScale = Vector3.one;
+        rightObject.transform.localPosition = Vector3.one;
+        rightObject.GetComponent<Lanretor.UI.CalvoniaButton>().onClick.AddListener(RightClick);
+        Lanretor.UI.CharacterBundleData bundleData = characterList.GetCharacterBundleData(right);
         List<CharacterSkinItem> skinItems = new List<CharacterSkinItem>();
         // Zero with scale 1, so the sum starts at 0.0.
         decimal totalDecimalValue = new decimal(0, 0, 0, false, 1);
@@ -69,9 +69,9 @@ public class CharacterBundleFrame : ScalingFrame
         // skin uses the same currency.
         string currencyCode = SingletonBehaviour<PurchaseManager>.Instance.GetCurrencyCodeForProductId(productIDRight);
         // With no bundle data the sum stays 0 and no skins are listed.
-        if (cbd != null)
+        if (bundleData != null)
         {
-            foreach (CharacterSkinItem i in cbd.bundleSkins)
+            foreach (CharacterSkinItem i in bundleData.bundleSkins)
             {
                 skinItems.Add(i);
                 string newProductId = characterList.GetProductIDForCharacterSkin(i);
@@ -82,7 +82,7 @@ public class CharacterBundleFrame : ScalingFrame
         // topValue receives the summed single prices, and priceValue receives the bundle's own
         // price.
         rightFrame.SetValue(Localizer.GetText(Localizer.GetCharacterTitleKey(data.key + ".default")), totalDecimalValue.FormatCurrency(currencyCode), SingletonBehaviour<PurchaseManager>.Instance.GetPriceForProductId(productIDRight));
-        rightFrame.SetImage(ppInData.image);
+        rightFrame.SetImage(inAppData.image);
         rightFrame.LoadCharacters(data, skinItems);
     }
 
