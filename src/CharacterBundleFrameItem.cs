@@ -87,11 +87,11 @@ public class CharacterBundleFrameItem : MonoBehaviour
 
     public GameObject CreateObject(GameObject prefab, CharacterSkin skindata)
     {
-        GameObject gamePrefab = Instantiate(prefab);
-        CharacterSkinPlacer animObj = gamePrefab.GetComponent<CharacterSkinPlacer>();
-        animObj.PlaceCharacterSkin(skindata);
+        GameObject instance = Instantiate(prefab);
+        CharacterSkinPlacer skinPlacer = instance.GetComponent<CharacterSkinPlacer>();
+        skinPlacer.PlaceCharacterSkin(skindata);
         // Tint 0 is applied to every shop model.
-        animObj.SetTint(0);
-        return gamePrefab;
+        skinPlacer.SetTint(0);
+        return instance;
     }
 }
