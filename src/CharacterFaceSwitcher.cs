@@ -111,30 +111,30 @@ public class CharacterFaceSwitcher : MonoBehaviour
     {
         // Material slot 1 holds the face, so the renderer needs at least two materials. Reading
         // .materials gives per-renderer instances, so the shared asset is not edited.
-        Material postOptionsMaterial = targetRenderer.materials[1];
-        postOptionsMaterial.mainTextureScale = MAIN_TEXTURE_SCALE;
-        postOptionsMaterial.mainTextureOffset = HURT_TEXTURE_OFFSET;
+        Material faceMaterial = targetRenderer.materials[1];
+        faceMaterial.mainTextureScale = MAIN_TEXTURE_SCALE;
+        faceMaterial.mainTextureOffset = HURT_TEXTURE_OFFSET;
     }
 
     private void SetIdle()
     {
-        Material postOptionsMaterial = targetRenderer.materials[1];
-        postOptionsMaterial.mainTextureScale = MAIN_TEXTURE_SCALE;
-        postOptionsMaterial.mainTextureOffset = IDLE_TEXTURE_OFFSET;
+        Material faceMaterial = targetRenderer.materials[1];
+        faceMaterial.mainTextureScale = MAIN_TEXTURE_SCALE;
+        faceMaterial.mainTextureOffset = IDLE_TEXTURE_OFFSET;
     }
 
     private void SetDie()
     {
-        Material postOptionsMaterial = targetRenderer.materials[1];
-        postOptionsMaterial.mainTextureScale = MAIN_TEXTURE_SCALE;
-        postOptionsMaterial.mainTextureOffset = DIE_TEXTURE_OFFSET;
+        Material faceMaterial = targetRenderer.materials[1];
+        faceMaterial.mainTextureScale = MAIN_TEXTURE_SCALE;
+        faceMaterial.mainTextureOffset = DIE_TEXTURE_OFFSET;
     }
 
     private void SetHappy()
     {
-        Material postOptionsMaterial = targetRenderer.materials[1];
-        postOptionsMaterial.mainTextureScale = MAIN_TEXTURE_SCALE;
-        postOptionsMaterial.mainTextureOffset = HAPPY_TEXTURE_OFFSET;
+        Material faceMaterial = targetRenderer.materials[1];
+        faceMaterial.mainTextureScale = MAIN_TEXTURE_SCALE;
+        faceMaterial.mainTextureOffset = HAPPY_TEXTURE_OFFSET;
     }
 
     [ContextMenu("Hurt")]
