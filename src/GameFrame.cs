@@ -22,9 +22,9 @@ public class GameFrame : Frame
     {
         if (!SingletonBehaviour<GameManager>.Instance.IsPaused)
         {
-            bool p = SingletonBehaviour<Tutorial.TutorialManager>.Instance.testMode;
+            bool testMode = SingletonBehaviour<Tutorial.TutorialManager>.Instance.testMode;
             // Pausing is blocked during the initial tutorial unless the tutorial test mode is on.
-            if (!GameDataManager.Instance.IsInitialTutorialActive || p)
+            if (!GameDataManager.Instance.IsInitialTutorialActive || testMode)
             {
                 RMFrameManager.Instance.ShowPauseFrame();
                 SingletonBehaviour<GameManager>.Instance.PauseGame(true);
