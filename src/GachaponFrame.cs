@@ -25,7 +25,7 @@ public class GachaponFrame : ScalingFrame
 
     public void DidPressBuy()
     {
-        SingletonBehaviour<PlayerDataManager>.Instance.ConsumeCoins((int)Balance.GACHAPON_COST);
+        SingletonBehaviour<PlayerDataManager>.Instance.ConsumeCoins(Balance.GACHAPON_COST);
         SingletonBehaviour<GachaManager>.Instance.RandomizeRarity(1);
         RMAnalyticsHelper.OnGachaponPurchased(new GachaponPurchasedData());
         RMFrameManager.Instance.MinimizeCurrent(true);
