@@ -88,12 +88,12 @@ public class DailyQuestFrame : ScalingFrame, IDailyQuestSource
 
         if (questNumber == 2 && !SingletonBehaviour<PlayerDataManager>.Instance.IsSlot2Purchased())
         {
-            item.Lock(500);
+            item.Lock(Stats.StatManager.SLOT2_PRICE);
             return true;
         }
         if (questNumber == 3 && !SingletonBehaviour<PlayerDataManager>.Instance.IsSlot3Purchased())
         {
-            item.Lock(1000);
+            item.Lock(Stats.StatManager.SLOT3_PRICE);
             return true;
         }
 
