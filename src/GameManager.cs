@@ -1102,19 +1102,19 @@ public class GameManager : SingletonBehaviour<GameManager>
         // 1 needs 3 cm; 0.5 gives 4 cm, the default.
         float unitSensitivity = Mathf.Clamp01( sensitivity );
 
-        float modifiedSensitivity = unitSensitivity * 2f;
-        _centimetersForFullTurn = 5f - modifiedSensitivity;
+        float modifiedSensitivity = unitSensitivity * GameDataManager.MIN_TO_MAX_FULL_TURN_CENTIMETERS;
+        _centimetersForFullTurn = GameDataManager.MAX_FULL_TURN_CENTIMETERS - modifiedSensitivity;
     }
 
     private void SetDefaultDragSensitivity()
     {
-        _centimetersForFullTurn = 4f;
+        _centimetersForFullTurn = GameDataManager.DEFAULT_FULL_TURN_CENTIMETERS;
     }
 
     private float GetDragSensitivity()
     {
-        float modifiedSensitivity = 5f - _centimetersForFullTurn;
-        return modifiedSensitivity / 2f;
+        float modifiedSensitivity = GameDataManager.MAX_FULL_TURN_CENTIMETERS - _centimetersForFullTurn;
+        return modifiedSensitivity / GameDataManager.MIN_TO_MAX_FULL_TURN_CENTIMETERS;
     }
 
     private void TouchMoved( TouchPlus touch )
