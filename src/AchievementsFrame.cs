@@ -344,14 +344,14 @@ public class AchievementsFrame : ScalingFrame, IAchievementSource, ILeaderboardS
             {
                 // Entry positions count from zero, so one is added to get a displayed rank
                 // starting at 1.
-                LeaderboardItem score = CreateLeaderboardItemFrame(item.PlayFabId, item.StatValue, item.Position + 1, null, true);
+                CreateLeaderboardItemFrame(item.PlayFabId, item.StatValue, item.Position + 1, null, true);
             }
         } else
         {
             isShowingFriends = false;
             foreach (PlayerLeaderboardEntry item in SingletonBehaviour<LeaderboardManager>.Instance.leaderboardListGlobal)
             {
-                LeaderboardItem score = CreateLeaderboardItemFrame(item.PlayFabId, item.StatValue, item.Position + 1, null, true);
+                CreateLeaderboardItemFrame(item.PlayFabId, item.StatValue, item.Position + 1, null, true);
             }
         }
         RowanMcpaddles.RMFrameManager.Instance.HideLoadingScreen();
