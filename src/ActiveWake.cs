@@ -84,8 +84,7 @@ public class ActiveWake : MonoBehaviour
                 // randomHeight.
                 float cont1 = randomHeight * (Mathf.Sin((i * randomSpacing + Time.time) * randomScale) * 0.5f + 0.5f);
                 float cont2 = randomHeight2 * (Mathf.Sin((i * randomSpacing2 + Time.time) * randomScale2) * 0.5f + 0.5f);
-                float newVal = cont1 + cont2;
-                heights[i] = newVal;
+                heights[i] = cont1 + cont2;
             }
         }
 
