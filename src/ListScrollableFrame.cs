@@ -233,7 +233,7 @@ public class ListScrollableFrame<T, J> : ScalingFrame, IEnhancedScrollerDelegate
         }
     }
 
-    protected virtual float GetHeightForValue(T xmlEntry)
+    protected virtual float GetHeightForValue(T entry)
     {
         return 0;
     }
@@ -259,12 +259,12 @@ public class ListScrollableFrame<T, J> : ScalingFrame, IEnhancedScrollerDelegate
     /// </summary>
     public float GetCellViewSize(EnhancedScroller scroller, int dataIndex)
     {
-        var xmlEntry = data[dataIndex];
-        if (xmlEntry == null)
+        var entry = data[dataIndex];
+        if (entry == null)
         {
             return 0;
         }
-        return GetHeightForValue(xmlEntry);
+        return GetHeightForValue(entry);
     }
 
     /// <summary>

@@ -53,7 +53,7 @@ public class MoreGamesFrame : ListScrollableFrame<PlayFabMoreGamesEntry, MoreGam
 		return cellView;
 	}
 		
-	protected override float GetHeightForValue(PlayFabMoreGamesEntry xmlEntry){
+	protected override float GetHeightForValue(PlayFabMoreGamesEntry entry){
 		return 186;
 	}
 

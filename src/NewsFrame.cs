@@ -175,14 +175,14 @@ public class NewsFrame : ListScrollableFrame<PlayFabNewsEntry, NewsItem>, IEnhan
 		return cellView;
 	}
 		
-	protected override float GetHeightForValue(PlayFabNewsEntry xmlEntry){
+	protected override float GetHeightForValue(PlayFabNewsEntry entry){
 		if(listFSM.GetCurrentState().GetName() == ARTICLE_STATE) {
 			// Article height comes from the hidden sizer, which DidPressItem fills with the same
 			// entry.
 			return _fakeSizer.transform.GetComponent<RectTransform> ().sizeDelta.y;
-		} else if(xmlEntry.articleType == PlayFabArticleType.Preview) {
+		} else if(entry.articleType == PlayFabArticleType.Preview) {
 			return 460f;
-		} else if(xmlEntry.articleType == PlayFabArticleType.Banner) {
+		} else if(entry.articleType == PlayFabArticleType.Banner) {
 			return 451.5f;
 		}
 		return 150;
