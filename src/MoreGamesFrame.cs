@@ -17,8 +17,8 @@ public class MoreGamesFrame : ListScrollableFrame<PlayFabMoreGamesEntry, MoreGam
 			feedScroller.gameObject.SetActive(true); 
 			spinner.StopLoading ();
 			data.Clear();
-			foreach(PlayFabMoreGamesEntry toolTip in moreGamesList){
-				data.Add(toolTip);
+			foreach(PlayFabMoreGamesEntry gameEntry in moreGamesList){
+				data.Add(gameEntry);
 			}
 			// Null entries at both ends act as padding cells around the real items.
 			data.Insert(null, 0);

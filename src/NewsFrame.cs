@@ -75,8 +75,8 @@ public class NewsFrame : ListScrollableFrame<PlayFabNewsEntry, NewsItem>, IEnhan
 			feedScroller.gameObject.SetActive(true); 
 			spinner.StopLoading ();
 			feedData.Clear();
-			foreach(PlayFabNewsEntry toolTip in newsList){
-				feedData.Add(toolTip);
+			foreach(PlayFabNewsEntry newsEntry in newsList){
+				feedData.Add(newsEntry);
 			}
 			// Null padding entries at the start and end, as in the article list.
 			feedData.Insert(null, 0);
