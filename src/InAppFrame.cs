@@ -126,10 +126,10 @@ public class InAppFrame : ScalingFrame, IInAppItemSource
         }
         else
         {
-            var price1 = PurchaseManager.Instance.GetPriceForProductId(inAppList.coinMultInApp.productID);
-            if (price1 != null)
+            var multiplierPrice = PurchaseManager.Instance.GetPriceForProductId(inAppList.coinMultInApp.productID);
+            if (multiplierPrice != null)
             {
-                coinMultiplierPrice.text = price1;
+                coinMultiplierPrice.text = multiplierPrice;
             }
             else
             {
