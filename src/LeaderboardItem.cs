@@ -37,14 +37,14 @@ public class LeaderboardItem : MonoBehaviour
 			highlight.SetActive(true);
 	}
 
-	public void InitializeWithPlayfabId(string playfabId, int score, int rank, Characters.CharacterData tempCharData)
+	public void InitializeWithPlayfabId(string playfabId, int score, int rank, Characters.CharacterData characterData)
 	{
 		// The character's default title stays as the name unless the profile-name fetch succeeds,
 		// since its error callback does nothing.
-		name.text = Localizer.GetText(Localizer.GetCharacterTitleKey(tempCharData.key + ".default"));
+		name.text = Localizer.GetText(Localizer.GetCharacterTitleKey(characterData.key + ".default"));
 		this.score.text = string.Empty + score.ToString("N0");
 		// The character portrait stays in place until the picture fetch succeeds.
-		profileImage.sprite = tempCharData.portrait;
+		profileImage.sprite = characterData.portrait;
 		this.rank.text = string.Empty + rank + ".";
 		SingletonBehaviour<PlayFabManager>.Instance.FetchProfileName(playfabId, (pfM, fbName) =>
 		{
