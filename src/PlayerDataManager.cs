@@ -59,7 +59,7 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>, IPlayFab
 	/// <summary>
 	/// Saves are enabled from this point on.
 	/// </summary>
-	private void DidHideLoading(UniversalEvents.LoadingScreenEnded didLoadMenu)
+	private void DidHideLoading(UniversalEvents.LoadingScreenEnded loadingEvent)
 	{
 		isLoadingScreenFinished = true;
 		SingletonBehaviour<StatManager>.Instance.Trigger(StatTriggers.GetCharacter, 1);
