@@ -802,7 +802,7 @@ public class PlayerDataManager : SingletonBehaviour<PlayerDataManager>, IPlayFab
         {
             if (charPurchaseInfo.Id == characterKey)
             {
-                var skinKey = _skinIndexMapper.GetSkinKeyForSkinIndex(characterKey, (short)charPurchaseInfo.Eq);
+                var skinKey = _skinIndexMapper.GetSkinKeyForSkinIndex(characterKey, charPurchaseInfo.Eq);
                 return skinKey == null ? "default" : skinKey;
             }
         }
