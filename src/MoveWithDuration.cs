@@ -30,8 +30,7 @@ public class MoveWithDuration : MonoBehaviour
         	delay -= Time.deltaTime;
         	return;
         }
-        float delta = Time.fixedDeltaTime;
-        currentTime += delta;
+        currentTime += Time.fixedDeltaTime;
 
         // With duration 2, after 1 s this is 0.5, halfway. With duration 0, it jumps straight to
         // endRange.
