@@ -47,7 +47,7 @@ public class PauseFrame : ScalingFrame {
         // slider scales it to its own max, e.g. 0.75 with maxValue 20 shows "75" and sets the
         // slider to 15.
         float controlSensitivity = SingletonBehaviour<PlayerDataManager>.Instance.GetDragSensitivity();
-        controlSensitivityValue.text = Mathf.FloorToInt(controlSensitivity * 100f).ToString();
+        controlSensitivityValue.text = Mathf.FloorToInt(controlSensitivity * GameDataManager.SENSITIVITY_MAX_VALUE).ToString();
         sensitivitySlider.value = controlSensitivity * sensitivitySlider.maxValue;
 
         SetDisplayedControlScheme(SingletonBehaviour<PlayerDataManager>.Instance.GetActionControlScheme());
@@ -128,10 +128,10 @@ public class PauseFrame : ScalingFrame {
     /// </summary>
     public void DidAdjustSensitivity(float displayedValue)
     {
-        float trueSensitivity = displayedValue * (100f / this.sensitivitySlider.maxValue);
+        float trueSensitivity = displayedValue * (GameDataManager.SENSITIVITY_MAX_VALUE / this.sensitivitySlider.maxValue);
 
         this.controlSensitivityValue.text = Mathf.FloorToInt(trueSensitivity).ToString();
-        SingletonBehaviour<PlayerDataManager>.Instance.SetDragSensitivity(trueSensitivity / 100f);
+        SingletonBehaviour<PlayerDataManager>.Instance.SetDragSensitivity(trueSensitivity / GameDataManager.SENSITIVITY_MAX_VALUE);
     }
 
     /// <summary>
