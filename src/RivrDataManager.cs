@@ -67,8 +67,8 @@ public class RivrDataManager : SingletonBehaviour<RivrDataManager> {
 				// Levels are 1-based while levelData is 0-based; a level above levelData's length
 				// throws.
 				levelIndex--;
-				RivrUpgradeLevelData bulb = u.levelData [levelIndex];
-				return bulb.upgradeValue;
+				RivrUpgradeLevelData level = u.levelData [levelIndex];
+				return level.upgradeValue;
 			}
 		}
 		return 0;
@@ -294,8 +294,8 @@ public class RivrDataManager : SingletonBehaviour<RivrDataManager> {
 		foreach (RivrUpgradeData u in rivrUpgradeList.GetRivrUpgradeList()) {
 			int upgradeLevel = data.U.GetUpgradesValueForKey(u.upgradeKey); 
 			if (upgradeLevel < u.maxLevel)  {
-				RivrUpgradeLevelData bulb = u.levelData[upgradeLevel];
-				if (bulb.price <= SingletonBehaviour<PlayerDataManager>.Instance.GetCoins())  {
+				RivrUpgradeLevelData nextLevel = u.levelData[upgradeLevel];
+				if (nextLevel.price <= SingletonBehaviour<PlayerDataManager>.Instance.GetCoins())  {
 					affordableUpgrades++;
 				}
 			}
