@@ -114,7 +114,7 @@ public class RivrDataManager : SingletonBehaviour<RivrDataManager> {
 		double bonusFollowers = 1 + GetBonusPercentFollowers(key);
 		int newFollowers = (int)( (score*1.25) + (coins*1.5) + 1);
 		print("newFollowersOld:" + newFollowers);
-		newFollowers = (int)( (double)newFollowers * bonusFollowers );
+		newFollowers = (int)( newFollowers * bonusFollowers );
 		print("newFollowersNew:" + newFollowers + " bonus: " + bonusFollowers);
 		data.F += newFollowers;
 		int maxFolowers = (int)rivrUpgradeList.baseMaxFollowers + (int)GetBonusFollowerLimit(key);
@@ -309,7 +309,7 @@ public class RivrDataManager : SingletonBehaviour<RivrDataManager> {
 	/// </summary>
 	public double GetCollectInterval() {
 		double returnInterval = 300;
-		switch ((int)(SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PlayerInfo.CoinCollectInterval % 6)) {
+		switch (SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PlayerInfo.CoinCollectInterval % 6) {
 		case 0: returnInterval = 300; break;
 		case 1: returnInterval = 900; break;
 		case 2: returnInterval = 1800; break;
