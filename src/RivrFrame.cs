@@ -233,7 +233,7 @@ public class RivrFrame : ScalingFrame, IRivrItemSelect
             item.OnItemLoad();
 
             // Coin rate is the base rate per follower times this character's followers.
-            float coinTickRate = (float)SingletonBehaviour<RivrDataManager>.Instance.rivrUpgradeList.baseCoinRatePerFollower * rData.F;
+            float coinTickRate = SingletonBehaviour<RivrDataManager>.Instance.rivrUpgradeList.baseCoinRatePerFollower * rData.F;
             item.SetCoinTickRate(coinTickRate);
         }
         DidLoadFrameDelayed();
