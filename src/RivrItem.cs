@@ -132,8 +132,7 @@ public class RivrItem : MonoBehaviour
     void ToggleInfoLabel()
     {
         // Label follows whichever element is showing.
-        string gotext = coinTickObject.activeSelf ? "per hour" : Localizer.GetText("rivr.menu.item.followers");
-        followersLabel.text = gotext;
+        followersLabel.text = coinTickObject.activeSelf ? "per hour" : Localizer.GetText("rivr.menu.item.followers");
     }
 
     System.Collections.IEnumerator ToggleDisplayCoroutine(Transform showTransform, Transform hideTransform)
