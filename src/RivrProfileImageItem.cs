@@ -52,12 +52,12 @@ public class RivrProfileImageItem : RivrProfileItem
         // The share button stays hidden until a texture has loaded, so sharing only offers an
         // image that loaded.
         _shareButton.gameObject.SetActive(false);
-        LoadTexture(_fullImagePath, (www) =>
+        LoadTexture(_fullImagePath, (texture) =>
         {
-            if (www != null)
+            if (texture != null)
             {
                 _shareButton.gameObject.SetActive(true);
-                _photoSprite = Sprite.Create(www, new Rect(0, 0, www.width, www.height), new Vector2());
+                _photoSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2());
                 SetImage(_photoSprite);
             }
             else
