@@ -26,8 +26,7 @@ public class RMPromoManager : SingletonBehaviour<RMPromoManager>, IPlayFabPromoD
     /// </summary>
     public string GetPromoJSON()
     {
-        string json = PlayFab.Json.PlayFabSimpleJson.SerializeObject(SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PromoDataList);
-        return json;
+        return PlayFab.Json.PlayFabSimpleJson.SerializeObject(SingletonBehaviour<PlayerDataManager>.Instance.SaveData.PromoDataList);
     }
 
     // Use this for initialization
