@@ -16,18 +16,18 @@ public class SplashEffect : MonoBehaviour
     {
         if (collider.GetComponent<Splasher>() != null)
         {
-            var canSpawn = collider.GetComponent<Splasher>();
+            var splasher = collider.GetComponent<Splasher>();
             // Rate limit per Splasher: at most one splash every spawnSpacing seconds, 0.1 by
             // default.
-            if (canSpawn.canSplash && canSpawn.lastSpawnTime + spawnSpacing < Time.time)
+            if (splasher.canSplash && splasher.lastSpawnTime + spawnSpacing < Time.time)
             {
-                if (canSpawn.playSfx)
+                if (splasher.playSfx)
                 {
                     AudioManager.Instance.PlaySFX(AudioId.WaterPlop);
                 }
 
-                canSpawn.lastSpawnTime = Time.time;
-                var effect = ObjectRecycler.Instance.Spawn(canSpawn.splashKey);
+                splasher.lastSpawnTime = Time.time;
+                var effect = ObjectRecycler.Instance.Spawn(splasher.splashKey);
                 var position = collider.transform.position;
                 // Splash height is pinned at water level, not at the object's height.
                 position.y = ySpawnPos;
