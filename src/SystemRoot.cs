@@ -326,20 +326,20 @@ public class SystemRoot : MonoBehaviour
     /// </summary>
     void InitializeServiceListeners()
     {
-        EventManager.Instance.AddListener<PlayFabSyncFinished>(owner =>
+        EventManager.Instance.AddListener<PlayFabSyncFinished>(evt =>
         {
             SystemFsm.SendEvent(PLAYFAB_SYNCED);
         });
 
-        EventManager.Instance.AddListener<ReloadGameScene>(owner =>
+        EventManager.Instance.AddListener<ReloadGameScene>(evt =>
         {
             // autoPlay takes precedence over resetGameServices. When neither is set, the request
             // is a plain restart.
-            if (owner.autoPlay)
+            if (evt.autoPlay)
             {
                 SystemFsm.SendEvent(REPLAY);
             }
-            else if (owner.resetGameServices)
+            else if (evt.resetGameServices)
             {
                 SystemFsm.SendEvent(HARD_RESET);
             }
@@ -350,12 +350,12 @@ public class SystemRoot : MonoBehaviour
 
         });
 
-        EventManager.Instance.AddListener<ReloadGameData>(owner =>
+        EventManager.Instance.AddListener<ReloadGameData>(evt =>
         {
             SystemFsm.SendEvent(RELOAD_GAME_DATA);
         });
 
-        EventManager.Instance.AddListener<OnReloadFinished>(owner =>
+        EventManager.Instance.AddListener<OnReloadFinished>(evt =>
         {
             SystemFsm.SendEvent(ON_RELOAD_FINISHED);
         });
