@@ -78,7 +78,7 @@ public class WakeMaker : MonoBehaviour
         UpdateMesh();
     }
 
-    void AddPoint(Vector3 left, Vector3 right)
+    void AddPoint(Vector3 point, Vector3 right)
     {
         // Drops the oldest row so count never exceeds maxRows, matching the fixed vertex arrays.
         if (points.Count > maxRows - 1)
@@ -87,7 +87,7 @@ public class WakeMaker : MonoBehaviour
         }
 
         // Newest sample goes to row 0, the top of the UV range.
-        points.Insert(0, new WakeData(left, right));
+        points.Insert(0, new WakeData(point, right));
     }
 
     void UpdateMesh()
