@@ -66,7 +66,7 @@ public class TreeSmartPlacer : SmartPlacer
                     GameObject prefab = objectRecycler.FindPrefab(randomizer.GetOne());
                     if(prefab != null)
                     {
-                        GameObject placement = Instantiate(prefab) as GameObject;
+                        GameObject placement = Instantiate(prefab);
                         placement.transform.SetParent(this.transform);
 
                         Vector3 posVariance = new Vector3(

@@ -64,7 +64,7 @@ public class TrialFrame : ScalingFrame
 			Destroy (characterModel);
 		}
 
-		characterModel = Instantiate (data.shopPrefab, transform) as GameObject;
+		characterModel = Instantiate (data.shopPrefab, transform);
 		// Instantiated under this frame and then moved under spawnRoot, so localPosition is
 		// relative to spawnRoot.
 		characterModel.transform.SetParent(spawnRoot);
