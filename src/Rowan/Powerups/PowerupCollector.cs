@@ -26,9 +26,9 @@ namespace Rowan.Powerups {
         {
             base.LoadComponent (component);
 
-            CoinExplosionEffect boostEffect = component as CoinExplosionEffect;
-            boostEffect.coinValue = explosionValue;
-            boostEffect.iconKey = null;
+            CoinExplosionEffect explosionEffect = component as CoinExplosionEffect;
+            explosionEffect.coinValue = explosionValue;
+            explosionEffect.iconKey = null;
         }                  
 
         /// <summary>
@@ -37,10 +37,10 @@ namespace Rowan.Powerups {
         /// </summary>
         protected override PowerupEffect CreatePowerupEffect(Boat boat)
         {
-            CoinExplosionEffect boostEffect = boat.gameObject.AddComponent<CoinExplosionEffect>();
-            this.LoadComponent (boostEffect);
+            CoinExplosionEffect explosionEffect = boat.gameObject.AddComponent<CoinExplosionEffect>();
+            this.LoadComponent (explosionEffect);
 
-            return boostEffect;
+            return explosionEffect;
         }
     }
 
