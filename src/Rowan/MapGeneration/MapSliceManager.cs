@@ -316,10 +316,9 @@ namespace Rowan.MapGeneration
             // tries again at the same spot.
             if(slice != null)
             {
-                GameObject prefab = slice.prefab;
                 _lastKey = slice.key;
 
-                GameObject instance = (GameObject)Instantiate(prefab);
+                GameObject instance = Instantiate(slice.prefab);
                 instance.transform.position = new Vector3(0, 0, _frontDistance);
                 instance.transform.SetParent(this.transform);
 
