@@ -138,8 +138,7 @@ namespace Tutorial
 			// throws.
 			var canvas = rect.GetComponentInParent<Canvas>();
 			var cam = canvas.worldCamera;
-			var pos = (Vector2)cam.WorldToScreenPoint(rect.position);
-			return pos;
+			return (Vector2)cam.WorldToScreenPoint(rect.position);
 		}
 
 		private IEnumerator ReceiveCoroutine(TutorialActionEvent actionEvent)
