@@ -148,10 +148,10 @@ namespace Lanretor.UI
                     bool active = (bool)table[key];
                     int change = (active == true) ? -1 : 1;
 
-                    var scroll = ButtonForKey(keyName);
-                    if (scroll != null)
+                    var button = ButtonForKey(keyName);
+                    if (button != null)
                     {
-                        scroll.UpdateLockCount(change);
+                        button.UpdateLockCount(change);
                     }
                 }
             }
