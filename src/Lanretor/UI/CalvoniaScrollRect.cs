@@ -46,10 +46,10 @@ namespace Lanretor.UI
 			if (ScrollForKey(scrollKey) == this) DeregisterScrollRect(scrollKey);
 		}
 
-		public static void RegisterScrollRect(string key, CalvoniaScrollRect button)
+		public static void RegisterScrollRect(string key, CalvoniaScrollRect scrollRect)
 		{
 			if (activeScrollList.ContainsKey(key) == false) {
-				activeScrollList.Add(key, button);
+				activeScrollList.Add(key, scrollRect);
 			}
 		}
 
