@@ -55,10 +55,10 @@ public class CalvoniaItem : MonoBehaviour
         List<string> destroyedKeys = new List<string>();
     }
 
-	public static void RegisterButton(string key, CalvoniaItem button)
+	public static void RegisterButton(string key, CalvoniaItem item)
 	{
 		if (activeItemList.ContainsKey(key) == false) {
-			activeItemList.Add(key, button);
+			activeItemList.Add(key, item);
 		}
 	}
 
