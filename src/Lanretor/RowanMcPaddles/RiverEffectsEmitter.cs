@@ -90,7 +90,7 @@ namespace Lanretor.RowanMcPaddles
 
             // Returns the splash to the pool after one main duration; a looping system is stopped
             // at that point.
-            var task = ScheduleTask(DecomissionParticleSystem(splash, splash.main.duration));
+            ScheduleTask(DecomissionParticleSystem(splash, splash.main.duration));
 
             if (playAudio)
                 AudioManager.Instance.PlaySFX(AudioId.WaterSplash);
