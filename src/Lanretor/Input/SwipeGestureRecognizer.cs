@@ -296,8 +296,8 @@ namespace Lanretor.Input
         // is rejected.
         if (pxSqr > dSqr*FUZZINESS_MULTIPLIER) return SwipeDirection.None;
 
-        Vector2 angleOfDegree = (last.Position - first.Position).normalized;
-        float rad = Mathf.Atan2(angleOfDegree.y, angleOfDegree.x);
+        Vector2 direction = (last.Position - first.Position).normalized;
+        float rad = Mathf.Atan2(direction.y, direction.x);
         float degree = rad * 180 / Mathf.PI;
         if (degree < 0) degree = 360 + degree;
         // Touch y grows upward, so Atan2 gives 90 for an upward move. Subtracting from 360 makes
