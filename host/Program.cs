@@ -16,18 +16,18 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            string[] a = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-            if (a.Length == 0)
+            string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
             {
                 continue;
             }
-            if (a[0] == "quit")
+            if (words[0] == "quit")
             {
                 break;
             }
             try
             {
-                Run(a);
+                Run(words);
             }
             catch (Exception e)
             {
@@ -37,41 +37,41 @@ public static class Program
         return 0;
     }
 
-    static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    static float ParseFloat(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
-    static void Run(string[] a)
+    static void Run(string[] words)
     {
-        switch (a[0])
+        switch (words[0])
         {
             case "frames":
-                Player.Frames(int.Parse(a[1]));
+                Player.Frames(int.Parse(words[1]));
                 break;
             case "wait":
-                Player.Wait(F(a[1]));
+                Player.Wait(ParseFloat(words[1]));
                 break;
             case "tap":
-                Driver.Tap(new Vector2(F(a[1]), F(a[2])));
+                Driver.Tap(new Vector2(ParseFloat(words[1]), ParseFloat(words[2])));
                 break;
             case "drag":
-                Driver.Drag(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4])), int.Parse(a[5]));
+                Driver.Drag(new Vector2(ParseFloat(words[1]), ParseFloat(words[2])), new Vector2(ParseFloat(words[3]), ParseFloat(words[4])), int.Parse(words[5]));
                 break;
             case "key":
-                Driver.Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
+                Driver.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                 break;
             case "click":
-                Driver.Click(a[1]);
+                Driver.Click(words[1]);
                 break;
             case "toggle":
-                Driver.Toggle(a[1], a[2] == "on");
+                Driver.Toggle(words[1], words[2] == "on");
                 break;
             case "slide":
-                Driver.Slide(a[1], F(a[2]));
+                Driver.Slide(words[1], ParseFloat(words[2]));
                 break;
             case "screen":
                 Console.Write(Driver.Screen());
                 break;
             default:
-                Console.WriteLine("error: unknown command " + a[0]);
+                Console.WriteLine("error: unknown command " + words[0]);
                 break;
         }
     }
