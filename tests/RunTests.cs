@@ -45,7 +45,7 @@ public class RunTests : GameTest
         Assert.True(RunUntil(() => State() == "InGame", 300), State());
     }
 
-    /// <summary>The job's screen: 100 px per centimetre (the stand-in's Screen.dpi gives 128).</summary>
+    /// <summary>A screen of 100 px per centimetre (the stand-in's Screen.dpi gives 128).</summary>
     static void HundredPixelsPerCentimetre()
     {
         foreach (string field in new[] { "_pixelsPerCentimeterX", "_pixelsPerCentimeterY" })
