@@ -77,7 +77,7 @@ public class SettingsFrame : ScalingFrame
         float currDragSensitivity = PlayerDataManager.Instance.GetDragSensitivity();
         // Stored sensitivity is 0..1; with a 0.5 value the label reads 50 and the slider sits at
         // half of maxValue.
-        controlSensitivityValue.text = Mathf.FloorToInt(currDragSensitivity * 100).ToString();
+        controlSensitivityValue.text = Mathf.FloorToInt(currDragSensitivity * GameDataManager.SENSITIVITY_MAX_VALUE).ToString();
         sensitivitySlider.value = currDragSensitivity * sensitivitySlider.maxValue;
         SetDisplayedControlScheme(PlayerDataManager.Instance.GetActionControlScheme());
     }
@@ -128,9 +128,9 @@ public class SettingsFrame : ScalingFrame
     {
         // Turns the slider value into a 0..100 scale whatever maxValue is, e.g. 5 on a max of 10
         // gives 50, saved as 0.5.
-        float normalizedValue = displayedValue * (100f / sensitivitySlider.maxValue);
+        float normalizedValue = displayedValue * (GameDataManager.SENSITIVITY_MAX_VALUE / sensitivitySlider.maxValue);
         controlSensitivityValue.text = Mathf.FloorToInt(normalizedValue).ToString();
-        PlayerDataManager.Instance.SetDragSensitivity(normalizedValue / 100);
+        PlayerDataManager.Instance.SetDragSensitivity(normalizedValue / GameDataManager.SENSITIVITY_MAX_VALUE);
     }
 
     public void DidPressChangeControlScheme()
